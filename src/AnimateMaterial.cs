@@ -1,0 +1,40 @@
+using UnityEngine;
+
+/// <summary>
+/// Scrolls a material's main texture offset by a speed per second.
+/// </summary>
+public class AnimateMaterial : MonoBehaviour
+{
+    public Material m_material;
+    public Vector2 m_speed;
+
+    /// <summary>
+    /// Static, so every instance adds to one shared offset; two active instances scroll the
+    /// material twice as fast.
+    /// </summary>
+    static Vector2 _value;
+
+    //---
+
+    void Awake()
+    {
+        UpdateMaterial();
+    }
+
+    void OnEnable()
+    {
+        UpdateMaterial();
+    }
+
+    void UpdateMaterial()
+    {
+        _value.x += Time.deltaTime * m_speed.x;
+        _value.y += Time.deltaTime * m_speed.y;
+        m_material.SetTextureOffset("_MainTex", _value);
+    }
+
+    void Update()
+    {
+        UpdateMaterial();
+    }
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Carries no data; only its type matters to subscribers.
+/// </summary>
+public class OpenShopEvent
+{
+}
