@@ -247,6 +247,7 @@ public class GameController : MonoBehaviour
             }
         }
 
+        Bloop.Game.User.m_gameCounter++;
         // Listeners must get the event before the popup opens, because the results screen reads
         // the static results.
         NotificationSystem.Publish(new GameOverEvent(Rank, CurrentTime, _displayForcedAd));

@@ -184,6 +184,20 @@ public class IAPSystem : MonoBehaviour, IStoreListener
     {
         Debug.Log(string.Format("ProcessPurchase: PASS. Product: '{0}'", args.purchasedProduct.definition.id));
 
+        // The product is granted before PurchaseEvent, whose listeners refresh their views. Only
+        // coin packs and the VIP bundle are sold through the store.
+        var shopItem = Bloop.Game.Data.m_shopItems.Find(i => Bloop.Game.Data.m_prefixIAP + i.m_itemId == args.purchasedProduct.definition.id);
+        if (shopItem.m_type == ShopItemType.GameCurrency)
+        {
+            Bloop.Game.User.AddCurrency(shopItem.m_amount);
+            NotificationSystem.Publish(new CurrencyUpdateEvent());
+        }
+        else
+        {
+            Bloop.Game.User.m_vip = true;
+            NotificationSystem.Publish(new VIPUpdateEvent());
+        }
+
         NotificationSystem.Publish(new PurchaseEvent(args.purchasedProduct.definition.id.Replace(Bloop.Game.Data.m_prefixIAP, string.Empty), args.purchasedProduct));
 
         return PurchaseProcessingResult.Complete;

@@ -1,6 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
-using Bloop.Game;
+using static Bloop.Game;
 using UnityEngine;
 
 /// <summary>

@@ -1,0 +1,7 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+public class LanguageData : ScriptableObject
+{
+    public Dictionary<string, string> m_strings;
+}
