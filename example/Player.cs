@@ -23,11 +23,15 @@ public static class Player
         StandInHost.Reset();
         Directory.CreateDirectory(p_saveFolder);
         StandInHost.PersistentDataPath = Path.GetFullPath(p_saveFolder);
-        GamePrefabs.Register();
-        Popups.Register();
-        StandInHost.RegisterScene("SceneInit", Scenes.Init);
-        StandInHost.RegisterScene("SceneMenu", Scenes.Menu);
-        StandInHost.RegisterScene("SceneGame", Scenes.Game);
+        // Assets outlive scenes, so prefabs and scenes are registered once per process.
+        if (Resources.Load<GameObject>("BlobPlayer") == null)
+        {
+            GamePrefabs.Register();
+            Popups.Register();
+            StandInHost.RegisterScene("SceneInit", Scenes.Init);
+            StandInHost.RegisterScene("SceneMenu", Scenes.Menu);
+            StandInHost.RegisterScene("SceneGame", Scenes.Game);
+        }
         Bloop.Game.LoadUser();
         StandInHost.LoadScene("SceneInit");
         _shown.Clear();
@@ -54,7 +58,15 @@ public static class Player
                 }
                 else
                 {
-                    StandInHost.Click(target);
+                    // As in the engine, a failing handler is logged and the game goes on.
+                    try
+                    {
+                        StandInHost.Click(target);
+                    }
+                    catch (Exception e)
+                    {
+                        Debug.LogError((e.InnerException ?? e).ToString());
+                    }
                 }
                 break;
             case "key":

@@ -6,7 +6,7 @@ using UnityEngine.UI;
 /// The UI prefabs: the popups the data and the scenes name, their cards, and the parts the race
 /// scene instantiates.
 /// </summary>
-public static class Popups
+public static partial class Popups
 {
     public static readonly string[] Names = { "Tuto", "GameOver", "Shop", "Reward", "RewardCurrency", "RewardLeague", "Bundle", "Gift", "SkinUnlocked", "TokenUnlocked", "PopupOffline", "Collection" };
 

@@ -5,7 +5,7 @@ using UnityEngine.UI;
 /// <summary>
 /// The scene builders: each scene holds the objects its scripts look up, bind or find.
 /// </summary>
-public static class Scenes
+public static partial class Scenes
 {
     // The persistent systems live on one root kept across loads (AudioSystem keeps it), and
     // LoadScene opens the menu.

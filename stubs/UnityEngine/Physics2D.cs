@@ -292,6 +292,21 @@ namespace UnityEngine
 
 		public static Vector2 gravity { get; set; } = new Vector2(0, -9.81f);
 
+		// The layer pairs that never meet, from the project settings shipped next to the build output, like the engine's collision matrix.
+		private static List<(int, int)> _ignoredLayers;
+
+		private static bool LayersIgnored(int p_a, int p_b)
+		{
+			if (_ignoredLayers == null)
+			{
+				_ignoredLayers = new List<(int, int)>();
+				string path = System.IO.Path.Combine(System.AppContext.BaseDirectory, "ProjectSettings", "Physics2DSettings.json");
+				foreach (string[] pair in Newtonsoft.Json.Linq.JObject.Parse(System.IO.File.ReadAllText(path))["ignoredLayerPairs"].ToObject<string[][]>())
+					_ignoredLayers.Add((LayerMask.NameToLayer(pair[0]), LayerMask.NameToLayer(pair[1])));
+			}
+			return _ignoredLayers.Contains((p_a, p_b)) || _ignoredLayers.Contains((p_b, p_a));
+		}
+
 		public static void IgnoreCollision(Collider2D p_a, Collider2D p_b, bool p_ignore)
 		{
 			if (p_ignore)
@@ -372,7 +387,7 @@ namespace UnityEngine
 					Collider2D a = colliders[i];
 					Collider2D b = colliders[j];
 					// Two colliders of one body, or two without a body, never meet.
-					if (a._body == b._body || _ignored.Contains((a, b)))
+					if (a._body == b._body || _ignored.Contains((a, b)) || LayersIgnored(a.gameObject.layer, b.gameObject.layer))
 						continue;
 
 					if (a.isTrigger || b.isTrigger)

@@ -30,13 +30,6 @@ namespace UnityEngine
 			return Directory.GetFiles(folder, "*.json", SearchOption.AllDirectories).OrderBy(f => f, StringComparer.Ordinal).Select(f => Asset(Key(f))).OfType<T>().ToArray();
 		}
 
-		internal static void Clear()
-		{
-			_assets.Clear();
-			_blanks.Clear();
-			_paths = null;
-		}
-
 		// A prefab, else the JSON asset (by path, or by name for references), else a blank placeholder for art.
 		internal static Object Find(Type p_type, string p_key, bool p_byName)
 		{

@@ -99,8 +99,6 @@ namespace UnityEngine
 					c._destroyed = true;
 			}
 			_objects.Clear();
-			_prefabs.Clear();
-			_scenes.Clear();
 			_toDestroy.Clear();
 			_invokes.Clear();
 			_coroutines.Clear();
@@ -109,7 +107,6 @@ namespace UnityEngine
 			_pendingScene = null;
 			_deferred = null;
 			_frame = 0;
-			Resources.Clear();
 			Time.Reset();
 		}
 
