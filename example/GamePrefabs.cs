@@ -27,7 +27,10 @@ public static class GamePrefabs
         // Track pieces the patterns place; each returns to its pool once the player is far past it.
         Build.Fill(Build.Add<Finish>(Obstacle("FinishLine", "Ignore Raycast", 1, 20, true))).m_animation.clip = new AnimationClip();
         Obstacle("Wall", "Obstacle", 1, 20, false);
-        Killer(Build.Add<Kill>(Obstacle("Spikes", "Danger", 1, 0.6f, true)), Collide2DType.Trigger2D).m_soundHit = "Hit";
+        // An obstacle stays for the racers behind: only traps and balls go at their first hit.
+        Kill spikes = Killer(Build.Add<Kill>(Obstacle("Spikes", "Danger", 1, 0.6f, true)), Collide2DType.Trigger2D);
+        spikes.m_soundHit = "Hit";
+        spikes.m_destroyOnCollision = false;
         Build.Fill(Build.Add<CarnivorPlant>(Obstacle("CarnivorPlant", "Danger", 1, 1.5f, true)));
         GameObject eel = Obstacle("Eel", "Danger", 1, 2, true);
         Build.Fill(Build.Fill(Build.Add<Eel>(eel)).m_particleEmitter);
@@ -71,8 +74,10 @@ public static class GamePrefabs
         c.m_offset = new Vector3(0, 2.5f, 1);
         c.m_thunder.gameObject.layer = LayerMask.NameToLayer("Danger");
         c.m_thunder.localPosition = new Vector3(0, -2.5f, 0);
-        Box(c.m_thunder.gameObject, 0.6f, 1, true);
+        // As wide as the cloud's reach: it strikes within 1 unit of its target either side.
+        Box(c.m_thunder.gameObject, 2, 1, true);
         Killer(Build.Add<Kill>(c.m_thunder.gameObject), Collide2DType.Trigger2D);
+        Build.Add<CloudClips>(cloud).m_cloud = c;
 
         Racer("BlobPlayer", true);
         Racer("BlobOpponent", false);
@@ -189,6 +194,9 @@ public static class GamePrefabs
         GameObject mesh = Build.Child(go, "Mesh");
         SkinDisplay display = Build.Add<SkinDisplay>(go);
         display.m_renderer = Build.Add<MeshRenderer>(mesh);
+        display.m_body = mesh;
+        display.m_eyesOpen = Build.Child(mesh, "m_eyesOpen");
+        display.m_eyesClosed = Build.Child(mesh, "m_eyesClosed");
         Build.Fill(Build.Fill(display).m_opponentDisplay);
         foreach (GameObject hidden in new[] { display.m_eyesClosed, display.m_shield, display.m_ulti, display.m_flash, display.m_stain, display.m_player })
         {
@@ -219,6 +227,36 @@ public static class GamePrefabs
             Build.Add<AIPower>(go);
             Build.Add<Raycast>(go).m_layerMask = LayerMask.GetMask("Danger", "Obstacle", "Surface", "Plateform");
             Build.Add<AI>(go);
+        }
+    }
+}
+
+/// <summary>
+/// Stands for the cloud animator's clips, which the stand-in engine does not play: the animator
+/// starts in its default state on each enable, with the thunder off, and the Attack clip switches
+/// the thunder on (Cloud switches it off).
+/// </summary>
+public class CloudClips : MonoBehaviour
+{
+    public Cloud m_cloud;
+
+    static readonly System.Reflection.FieldInfo _state = typeof(Animator).GetField("_state", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+
+    bool _attack;
+
+    void OnEnable()
+    {
+        _attack = false;
+        m_cloud.m_animator.CrossFade("Idle", 0);
+        m_cloud.m_thunder.gameObject.SetActive(false);
+    }
+
+    void Update()
+    {
+        if (!_attack && (string)_state.GetValue(m_cloud.m_animator) == "Attack")
+        {
+            _attack = true;
+            m_cloud.m_thunder.gameObject.SetActive(true);
         }
     }
 }

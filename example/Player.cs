@@ -119,6 +119,12 @@ public static class Player
         {
             screen += Label(text) + ": " + text.text + "\n";
         }
+        foreach (Image image in StandInHost.SceneObjects.Where(g => g.activeInHierarchy).Select(g => g.GetComponent<Image>()).Where(i => i != null && i.sprite != null))
+        {
+            screen += Label(image) + ": [" + image.sprite.name + "]\n";
+        }
+        AudioSource music = StandInHost.SceneObjects.Select(g => g.GetComponent<AudioSystem>()).FirstOrDefault(a => a != null)?.m_music;
+        screen += music == null ? string.Empty : "music: " + music.clip?.name + (music.mute ? " (muted)" : music.isPlaying ? string.Empty : " (stopped)") + "\n";
         screen += "buttons: " + string.Join(", ", StandInHost.SceneObjects.Where(g => g.activeInHierarchy && g.GetComponent<ButtonCall>() != null).Select(g => g.name)) + "\n";
         return screen + "popups: " + string.Join(", ", OpenPopups()) + "\n";
     }

@@ -8,7 +8,7 @@ using UnityEngine.UI;
 /// </summary>
 public static partial class Popups
 {
-    public static readonly string[] Names = { "Tuto", "GameOver", "Shop", "Reward", "RewardCurrency", "RewardLeague", "Bundle", "Gift", "SkinUnlocked", "TokenUnlocked", "PopupOffline", "Collection" };
+    public static readonly string[] Names = { "Tuto", "GameOver", "Shop", "Reward", "RewardCurrency", "RewardLeague", "Bundle", "Gift", "SkinUnlocked", "TokenUnlocked", "PopupOffline", "Collection", "Settings" };
 
     public static void Register()
     {
@@ -17,14 +17,7 @@ public static partial class Popups
 
         GameOver();
 
-        GameObject shop = Closable("Shop");
-        Shop shopView = Build.Add<Shop>(shop);
-        shopView.m_root = Build.Child(shop, "Cells").transform;
-        shopView.m_horizontalScrollSnap = Build.Add<HorizontalScrollSnap>(shop);
-        shopView.m_horizontalScrollSnap.m_content = shopView.m_root;
-        Build.Child(shop, "Button_DataPrivacy");
-        Card("ShopCard", "BuyProduct");
-        Card("ShopCardDaily", "BuyDaily");
+        ShopPopups();
 
         GameObject reward = StandInHost.NewPrefab("Reward");
         RewardController rewardView = Build.Add<RewardController>(reward);
@@ -41,20 +34,18 @@ public static partial class Popups
         Scenes.Button(currency, "Close", Build.Fill(Build.Add<RewardDisplay>(currency)), "CloseReward");
 
         Build.Fill(Build.Add<LeagueDataDisplay>(Closable("RewardLeague")));
-
-        GameObject bundle = Closable("Bundle");
-        ShopItemDisplay bundleView = Scenes.ShopItem(bundle);
-        bundleView.m_id = "vip";
-        Scenes.Button(bundle, "Buy", bundleView, "BuyProduct");
+        Settings();
 
         Build.Fill(Build.Add<GiftController>(StandInHost.NewPrefab("Gift")));
         Closable("SkinUnlocked");
         Closable("TokenUnlocked");
 
         GameObject offline = StandInHost.NewPrefab("PopupOffline");
-        Scenes.Button(offline, "Continue", Build.Fill(Build.Add<OfflineMode>(offline)), "Continue");
+        OfflineMode offlineMode = Build.Fill(Build.Add<OfflineMode>(offline));
+        offlineMode.m_forceQuit = true;
+        Scenes.Button(offline, "Continue", offlineMode, "Continue");
 
-        Closable("Collection");
+        Collection();
 
         Build.Add<RectTransform>(StandInHost.NewPrefab("RaceBarOpponent"));
     }
@@ -100,6 +91,7 @@ public static partial class Popups
         Build.Fill(over);
         Build.Fill(over.m_skinSettingDisplay);
         Build.Fill(over.m_leagueDisplay);
+        Share(root);
     }
 
     // A popup root with a Popup component and its Close button.
@@ -108,16 +100,5 @@ public static partial class Popups
         GameObject root = StandInHost.NewPrefab(p_name);
         Scenes.Button(root, "Close", Build.Add<Popup>(root), "Close");
         return root;
-    }
-
-    // A shop card: a scalable cell with the item display and its buy button.
-    static void Card(string p_name, string p_buy)
-    {
-        GameObject root = StandInHost.NewPrefab(p_name);
-        ScalableCell cell = Build.Add<ScalableCell>(root);
-        cell.m_cellWidth = 1;
-        cell.m_maxScaleDown = 0.8f;
-        Build.Fill(cell);
-        Scenes.Button(root, "Buy", Scenes.ShopItem(root), p_buy);
     }
 }

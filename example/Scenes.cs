@@ -14,9 +14,10 @@ public static partial class Scenes
         GameObject systems = Build.Child(null, "Systems");
         Build.Fill(Build.Add<AudioSystem>(systems));
         SceneSystem scene = Build.Add<SceneSystem>(systems);
-        scene.m_animationCurve = new AnimationCurve();
+        scene.m_animationCurve = AnimationCurve.Linear(0, 0, 1, 1);
         scene.m_time = 0.5f;
         Build.Fill(scene);
+        scene.m_rootFlash.SetActive(false);
         Build.Add<NetworkSystem>(systems);
         Build.Add<GiftSystem>(systems);
         Build.Add<DailyOfferSystem>(systems);
@@ -40,15 +41,16 @@ public static partial class Scenes
         GameObject panel = Build.Child(menu, "Panel");
         Build.Child(Build.Child(panel, "RootTop"), "Currency");
         GameObject bottom = Build.Child(panel, "BottomRoot");
-        Build.Child(bottom, "Gift");
+        Gift(bottom);
         GameObject promote = Build.Child(bottom, "Promote");
-        Build.Child(menu, "Currency");
         Button(menu, "Play", controller, "Play");
+        Settings(menu);
         controller.m_collection = Resources.Load<GameObject>("Collection");
         controller.m_prefabSkinSpecialUnlocked = Bloop.Game.Data.m_skinUnlocked;
         controller.m_ftue = new List<GameObject>();
         controller.m_promote = new List<GameObject> { Build.Child(promote, "PromoteDaily"), Build.Child(promote, "PromoteVip"), Build.Child(promote, "PromoteShop") };
         controller.m_dailyDisplay = ShopItem(Build.Child(controller.m_promote[0], "Daily"));
+        ShopButtons(menu, controller);
         Build.Fill(controller);
     }
 
@@ -112,14 +114,7 @@ public static partial class Scenes
         gameplay.m_stains = new List<ParticleSystem> { Build.Add<ParticleSystem>(Build.Child(hud, "Stain")) };
         gameplay.m_stains[0].gameObject.SetActive(false);
         Build.Fill(gameplay);
-
-        for (int i = 0; i < 3; i++)
-        {
-            PowerController power = Build.Add<PowerController>(Build.Child(hud, "Power" + i));
-            power.m_indexPower = i;
-            Build.Fill(power).m_animation.clip = new AnimationClip();
-            Button(power.gameObject, null, power, "Trigger");
-        }
+        Powers(hud, gameplay);
     }
 
     static Camera MainCamera(GameObject p_parent)
@@ -168,7 +163,7 @@ public class Countdown : MonoBehaviour
 
     void Update()
     {
-        if (_time < 0 && Triggered(GetComponent<Animator>(), "Start"))
+        if (_time < 0 && GetComponent<Animator>().GetBool("Start"))
         {
             _time = 0;
         }
@@ -177,11 +172,5 @@ public class Countdown : MonoBehaviour
             _time += Time.deltaTime;
             m_text.text = _time >= 3.5f ? string.Empty : GameController.IsStarted ? "GO" : (3 - (int)(_time / 2.5f * 3)).ToString();
         }
-    }
-
-    static bool Triggered(Animator p_animator, string p_name)
-    {
-        var triggers = (HashSet<string>)typeof(Animator).GetField("_triggers", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(p_animator);
-        return triggers.Contains(p_name);
     }
 }

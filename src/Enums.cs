@@ -96,8 +96,8 @@ public enum PreviewState
 
 public enum Collide2DType
 {
-    Collision2D,
-    Trigger2D
+    Trigger2D,
+    Collision2D
 }
 
 public enum PowerStyle

@@ -97,9 +97,9 @@ public class RewardController : MonoBehaviour
 
     private void UpdateDisplay()
     {
-        // Ad is always offered and coin payment always hidden, whatever the balance.
+        // Ad is always offered; coin payment greys out below its 25 coins.
         m_buttonAd.SetEnable(true);
-        m_buttonPay.gameObject.SetActive(false);
+        m_buttonPay.SetEnable(Game.User.m_currency >= 25);
     }
 
     public void FreeOpen()

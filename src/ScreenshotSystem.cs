@@ -78,6 +78,7 @@ public class ScreenshotSystem : MonoBehaviour
         if (_timer > m_frequency)
         {
             _timer = 0;
+            CaptureScreenshot();
         }
     }
 

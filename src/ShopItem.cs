@@ -13,10 +13,11 @@ public class ShopItem
     public int m_amount;
 
     /// <summary>
-    /// The store's price text for this product; empty until the store is initialised.
+    /// The store's price text for its products (empty until the store is initialised); chests,
+    /// which the store doesn't sell, show their coin price.
     /// </summary>
     public string Price
     {
-        get { return IAPSystem.Price(m_itemId); }
+        get { return m_type == ShopItemType.Reward ? Bloop.Utils.FormatNumber(m_gameCurrencyPrice) : IAPSystem.Price(m_itemId); }
     }
 }

@@ -23,6 +23,12 @@ namespace UnityEngine
 		{
 			_triggers.Add(p_name);
 		}
+
+		// A trigger reads as set: no state machine runs here to consume it.
+		public bool GetBool(string p_name)
+		{
+			return _triggers.Contains(p_name) || _bools.GetValueOrDefault(p_name);
+		}
 	}
 
 	public sealed class Animation : Behaviour

@@ -278,17 +278,35 @@ namespace UnityEngine
 
 	public sealed class MeshFilter : Component
 	{
-		public Mesh sharedMesh { get; set; }
+		private Mesh _shared;
+		private bool _own;
 
+		public Mesh sharedMesh
+		{
+			get { return _shared; }
+			set { _shared = value; _own = false; }
+		}
+
+		// The first read gives this filter its own copy of a shared mesh, as the engine does.
 		public Mesh mesh
 		{
 			get
 			{
-				if (sharedMesh == null)
-					sharedMesh = new Mesh();
-				return sharedMesh;
+				if (!_own)
+				{
+					Mesh copy = new Mesh();
+					if (_shared != null)
+					{
+						copy.vertices = _shared.vertices;
+						copy.triangles = _shared.triangles;
+						copy.uv = _shared.uv;
+					}
+					_shared = copy;
+					_own = true;
+				}
+				return _shared;
 			}
-			set { sharedMesh = value; }
+			set { sharedMesh = value; _own = true; }
 		}
 	}
 

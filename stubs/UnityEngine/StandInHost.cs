@@ -92,13 +92,14 @@ namespace UnityEngine
 
 		public static void Reset()
 		{
-			foreach (GameObject go in _objects)
+			// Prefab assets outlive the reset, as they outlive scenes.
+			foreach (GameObject go in _objects.Where(o => !o.IsAsset))
 			{
 				go._destroyed = true;
 				foreach (Component c in go._components)
 					c._destroyed = true;
 			}
-			_objects.Clear();
+			_objects.RemoveAll(go => go._destroyed);
 			_toDestroy.Clear();
 			_invokes.Clear();
 			_coroutines.Clear();

@@ -1,0 +1,230 @@
+using System;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using Bloop;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class MenuSystemsTests
+{
+    static T Find<T>() where T : Component
+    {
+        return StandInHost.SceneObjects.Select(g => g.GetComponent<T>()).First(c => c != null);
+    }
+
+    static GameObject Object(string p_name)
+    {
+        return StandInHost.SceneObjects.First(g => g.name == p_name);
+    }
+
+    [Fact]
+    public void GiftOfflineShowsTheOfflinePopup()
+    {
+        Session.Start();
+        Session.Run("wait 2");
+        NextGiftTimer timer = Find<NextGiftTimer>();
+        // MenuController hides the gift button; shown, it tells the countdown or the ready state.
+        Assert.False(timer.gameObject.activeSelf);
+        timer.gameObject.SetActive(true);
+        Session.Run("wait 0.1");
+        Assert.True(Object("Ready").activeSelf);
+        Assert.False(Object("Countdown").activeSelf);
+        Game.User.m_nextGiftTimestamp = Utils.Timestamp() + 600;
+        Session.Run("wait 0.1");
+        Assert.False(Object("Ready").activeSelf);
+        Assert.Equal("10:00", Object("Countdown").GetComponent<Text>().text);
+
+        // The ping's URL is empty, so the game is offline.
+        Assert.False(NetworkSystem.isOnline);
+        timer.OpenGift();
+        string shown = Session.Run("wait 0.5", "screen");
+        Assert.Contains("popups: PopupOffline", shown);
+        Assert.Contains("m_title: You are not signed in", shown);
+        Assert.Contains("popups: \n", Session.Run("click Continue", "wait 0.5", "screen"));
+        Assert.Equal("SceneMenu", SceneSystem.LastScene);
+
+        // During a race, Continue goes back to the menu.
+        Session.Run("click Play", "wait 1");
+        Popup.Display(UISystem.Settings.m_popupOffline, true);
+        Assert.Contains("scene: SceneMenu", Session.Run("wait 0.2", "click Continue", "wait 1.5"));
+    }
+
+    [Fact]
+    public void GiftOnlineClaimsCoinsDoubledForVip()
+    {
+        Session.Start();
+        Session.Run("wait 2");
+        NextGiftTimer timer = Object("Gift").GetComponent<NextGiftTimer>();
+        NetworkSystem.isOnline = true;
+        timer.OpenGift();
+        Assert.Contains("popups: Gift", Session.Run("wait 0.5"));
+        string claimed = Session.Run("wait 0.5", "screen");
+        Assert.Contains("popups: RewardCurrency", claimed);
+        Assert.Contains("m_reward: x25", claimed);
+        Assert.Equal(25, Game.User.m_currency);
+        Assert.Equal(1, Game.User.m_giftCounter);
+        Assert.InRange(Game.User.m_nextGiftTimestamp - Utils.Timestamp(), 599, 600);
+
+        // The reward popup ignores Close for 1.5 s, then registers the push as it closes.
+        Assert.DoesNotContain("RegisterPush", Session.Run("click Close", "wait 0.2"));
+        string closed = Session.Run("wait 1.5", "click Close", "wait 0.2", "screen");
+        Assert.Contains("RegisterPush", closed);
+        Assert.Contains("popups: \n", closed);
+
+        // The second gift of the cycle gives 10, doubled for VIP, and the next one waits 4 hours.
+        Game.User.m_vip = true;
+        Game.User.m_nextGiftTimestamp = 0;
+        NetworkSystem.isOnline = true;
+        timer.OpenGift();
+        Assert.Contains("m_reward: x20", Session.Run("wait 1", "screen"));
+        Assert.Equal(45, Game.User.m_currency);
+        Assert.InRange(Game.User.m_nextGiftTimestamp - Utils.Timestamp(), 14399, 14400);
+        NetworkSystem.isOnline = false;
+    }
+
+    [Fact]
+    public void SettingsMuteAndRestore()
+    {
+        Session.Start();
+        Session.Run("wait 2");
+        // A looping sound of its own source, as the game's emitters play them.
+        GameObject loop = new GameObject("Loop");
+        loop.SetActive(false);
+        AudioEmitter emitter = loop.AddComponent<AudioEmitter>();
+        emitter.m_audioSource = loop.AddComponent<AudioSource>();
+        emitter.m_key = "EpicMode";
+        emitter.m_playOnAwake = true;
+        emitter.m_playOnLoop = true;
+        loop.SetActive(true);
+
+        string settings = Session.Run("click Settings", "wait 0.2", "screen");
+        Assert.Contains("popups: Settings", settings);
+        Assert.Contains("MuteMusic/m_image: [m_on]", settings);
+        Assert.Contains("MuteSfx/m_image: [m_on]", settings);
+        Assert.Contains("music: MusicMenu\n", settings);
+        Assert.False(Object("Button_DataPrivacy").activeSelf);
+        Assert.True(emitter.m_audioSource.isPlaying);
+
+        string muted = Session.Run("click MuteMusic", "click MuteSfx", "screen");
+        Assert.Contains("MuteMusic/m_image: [m_off]", muted);
+        Assert.Contains("MuteSfx/m_image: [m_off]", muted);
+        Assert.Contains("music: MusicMenu (muted)", muted);
+        Assert.True(Game.User.m_musicMute && Game.User.m_sfxMute);
+        Assert.False(emitter.m_audioSource.isPlaying);
+
+        string unmuted = Session.Run("click MuteMusic", "click MuteSfx", "screen");
+        Assert.Contains("MuteSfx/m_image: [m_on]", unmuted);
+        Assert.Contains("music: MusicMenu\n", unmuted);
+        Assert.True(emitter.m_audioSource.isPlaying);
+
+        Assert.Contains("RestorePurchases FAIL. Not supported on this platform.", Session.Run("click RestorePurchase"));
+    }
+
+    [Fact]
+    public void ShareScoreWritesAPngAndSharesIt()
+    {
+        string folder = Session.Start();
+        Session.Run("wait 2", "click Play", "wait 1", "click Close", "wait 3.5");
+        // The player crosses the line, as Finish tells it.
+        Blob player = StandInHost.SceneObjects.Select(g => g.GetComponent<Blob>()).First(b => b != null && b.m_player);
+        player.m_raceFinish = true;
+        NotificationSystem.Publish(new FinishEvent(player));
+        Assert.Contains("popups: GameOver", Session.Run("wait 2"));
+
+        string file = Path.Combine(folder, "screenshot.png");
+        Assert.DoesNotContain("startActivity", Session.Run("click Share", "wait 0.5"));
+        byte[] png = File.ReadAllBytes(file);
+        Assert.Equal(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 }, png.Take(8));
+        Assert.Equal("IHDR", System.Text.Encoding.ASCII.GetString(png, 12, 4));
+        int width = System.Buffers.Binary.BinaryPrimitives.ReadInt32BigEndian(png.AsSpan(16));
+        int height = System.Buffers.Binary.BinaryPrimitives.ReadInt32BigEndian(png.AsSpan(20));
+        Assert.Equal(Screen.width, width);
+        Assert.Equal(Screen.width, height);
+        Assert.Equal("IEND", System.Text.Encoding.ASCII.GetString(png, png.Length - 8, 4));
+        // The pixel rows inflate to one filter byte and the RGB bytes of each row.
+        int data = System.Buffers.Binary.BinaryPrimitives.ReadInt32BigEndian(png.AsSpan(33));
+        Assert.Equal("IDAT", System.Text.Encoding.ASCII.GetString(png, 37, 4));
+        MemoryStream pixels = new MemoryStream();
+        new ZLibStream(new MemoryStream(png, 41, data), CompressionMode.Decompress).CopyTo(pixels);
+        Assert.Equal((width * 3 + 1) * height, pixels.Length);
+
+        string shared = Session.Run("wait 0.7");
+        Assert.Contains("parse(file://" + file + ")", shared);
+        Assert.Contains("I finished #" + GameController.Rank + " in my race! Can you beat me? " + Game.Data.m_link, shared);
+        Assert.Contains("startActivity", shared);
+    }
+
+    [Fact]
+    public void SavedUserIsReadBackOnANewStart()
+    {
+        string folder = Session.Start();
+        // Last played yesterday: the menu counts a consecutive day and saves.
+        Game.User.m_lastSession = DateTime.Today.DayOfYear - 1;
+        Game.User.AddCurrency(123);
+        Session.Run("wait 2");
+        Assert.True(File.Exists(Path.Combine(folder, "user.json")));
+
+        Session.Start(folder);
+        Assert.Equal(123, Game.User.m_currency);
+        Assert.Equal(1, Game.User.m_consecutivePlay);
+        Assert.Equal(DateTime.Today.DayOfYear, Game.User.m_lastSession);
+    }
+
+    [Fact]
+    public void PopupsBlurAndHideUntilTheLastCloses()
+    {
+        Session.Start();
+        Session.Run("wait 2");
+        Camera other = new GameObject("OtherCamera").AddComponent<Camera>();
+        BlurBrightness blur = Camera.main.GetComponent<BlurBrightness>();
+        GameObject settings = Object("Settings");
+        Assert.False(blur.enabled);
+
+        Session.Run("click Settings", "wait 0.2");
+        Assert.True(blur.enabled);
+        Assert.False(other.enabled);
+        Assert.False(settings.activeSelf);
+
+        Object("Gift").GetComponent<NextGiftTimer>().OpenGift();
+        Session.Run("wait 0.2", "click Close", "wait 0.2");
+        Assert.True(blur.enabled);
+        Assert.False(settings.activeSelf);
+
+        Assert.Contains("popups: \n", Session.Run("click Continue", "wait 0.2", "screen"));
+        Assert.False(blur.enabled);
+        Assert.True(other.enabled);
+        Assert.True(settings.activeSelf);
+    }
+
+    [Fact]
+    public void SceneLoadsFadeAndTheFlashRisesAndFalls()
+    {
+        Session.Start();
+        Session.Run("wait 2.5");
+        SceneSystem system = Find<SceneSystem>();
+        Assert.False(system.m_root.activeSelf);
+
+        // The screen covers over 0.5 s, the scene swaps behind it, then it uncovers.
+        Session.Run("click Play", "wait 0.3");
+        Assert.True(system.m_root.activeSelf);
+        Assert.Null(StandInHost.SceneObjects.FirstOrDefault(g => g.name == "Level"));
+        Session.Run("wait 0.5");
+        Assert.True(system.m_root.activeSelf);
+        Assert.NotNull(StandInHost.SceneObjects.FirstOrDefault(g => g.name == "Level"));
+        Session.Run("wait 0.5");
+        Assert.False(system.m_root.activeSelf);
+
+        SceneSystem.FlashEffect(1);
+        Assert.True(system.m_rootFlash.activeSelf);
+        Session.Run("wait 0.25");
+        Assert.InRange(system.m_canvasGroupFlash.alpha, 0.4f, 0.6f);
+        Session.Run("wait 0.25");
+        Assert.InRange(system.m_canvasGroupFlash.alpha, 0.9f, 1f);
+        Session.Run("wait 0.25");
+        Assert.InRange(system.m_canvasGroupFlash.alpha, 0.4f, 0.6f);
+        Session.Run("wait 0.3");
+        Assert.False(system.m_rootFlash.activeSelf);
+    }
+}
