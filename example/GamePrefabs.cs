@@ -240,8 +240,6 @@ public class CloudClips : MonoBehaviour
 {
     public Cloud m_cloud;
 
-    static readonly System.Reflection.FieldInfo _state = typeof(Animator).GetField("_state", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
-
     bool _attack;
 
     void OnEnable()
@@ -253,7 +251,7 @@ public class CloudClips : MonoBehaviour
 
     void Update()
     {
-        if (!_attack && (string)_state.GetValue(m_cloud.m_animator) == "Attack")
+        if (!_attack && m_cloud.m_animator.GetCurrentAnimatorStateInfo(0).IsName("Attack"))
         {
             _attack = true;
             m_cloud.m_thunder.gameObject.SetActive(true);

@@ -119,9 +119,14 @@ public static class Player
         {
             screen += Label(text) + ": " + text.text + "\n";
         }
-        foreach (Image image in StandInHost.SceneObjects.Where(g => g.activeInHierarchy).Select(g => g.GetComponent<Image>()).Where(i => i != null && i.sprite != null))
+        // UI images and the world's sprites, such as the environment's background.
+        foreach (GameObject shown in StandInHost.SceneObjects.Where(g => g.activeInHierarchy))
         {
-            screen += Label(image) + ": [" + image.sprite.name + "]\n";
+            Sprite sprite = shown.GetComponent<Image>()?.sprite ?? shown.GetComponent<SpriteRenderer>()?.sprite;
+            if (sprite != null)
+            {
+                screen += Label(shown.transform) + ": [" + sprite.name + "]\n";
+            }
         }
         AudioSource music = StandInHost.SceneObjects.Select(g => g.GetComponent<AudioSystem>()).FirstOrDefault(a => a != null)?.m_music;
         screen += music == null ? string.Empty : "music: " + music.clip?.name + (music.mute ? " (muted)" : music.isPlaying ? string.Empty : " (stopped)") + "\n";

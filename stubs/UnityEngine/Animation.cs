@@ -29,6 +29,26 @@ namespace UnityEngine
 		{
 			return _triggers.Contains(p_name) || _bools.GetValueOrDefault(p_name);
 		}
+
+		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int p_layerIndex)
+		{
+			return new AnimatorStateInfo(_state);
+		}
+	}
+
+	public struct AnimatorStateInfo
+	{
+		private string _name;
+
+		internal AnimatorStateInfo(string p_name)
+		{
+			_name = p_name;
+		}
+
+		public bool IsName(string p_name)
+		{
+			return _name == p_name;
+		}
 	}
 
 	public sealed class Animation : Behaviour
