@@ -10,9 +10,11 @@ public class AI : MonoBehaviour
     Raycast _raycast;
     Move _move;
     AIPower _power;
+    Blob _blob;
 
     void Awake()
     {
+        _blob = GetComponent<Blob>();
         _raycast = GetComponent<Raycast>();
         _move = GetComponent<Move>();
         _power = GetComponent<AIPower>();
@@ -28,7 +30,8 @@ public class AI : MonoBehaviour
 
     void Update()
     {
-        if (GameController.IsStarted)
+        // A racer past the finish line rests against the end wall, as the player does.
+        if (GameController.IsStarted && !_blob.m_raceFinish)
         {
             _raycast.UpdateRays(m_lineOfSight);
 
