@@ -125,11 +125,14 @@ public static class Player
             Sprite sprite = shown.GetComponent<Image>()?.sprite ?? shown.GetComponent<SpriteRenderer>()?.sprite;
             if (sprite != null)
             {
-                screen += Label(shown.transform) + ": [" + sprite.name + "]\n";
+                // A sprite made at run time, such as the results' capture, has no name: its size stands for it.
+                screen += Label(shown.transform) + ": [" + (sprite.name != string.Empty ? sprite.name : sprite.rect.width + "x" + sprite.rect.height) + "]\n";
             }
         }
         AudioSource music = StandInHost.SceneObjects.Select(g => g.GetComponent<AudioSystem>()).FirstOrDefault(a => a != null)?.m_music;
         screen += music == null ? string.Empty : "music: " + music.clip?.name + (music.mute ? " (muted)" : music.isPlaying ? string.Empty : " (stopped)") + "\n";
+        HorizontalScrollSnap pager = StandInHost.SceneObjects.Select(g => g.GetComponent<HorizontalScrollSnap>()).FirstOrDefault(p => p != null && p.gameObject.activeInHierarchy);
+        screen += pager == null ? string.Empty : "page: " + pager.CurrentPage + "\n";
         screen += "buttons: " + string.Join(", ", StandInHost.SceneObjects.Where(g => g.activeInHierarchy && g.GetComponent<ButtonCall>() != null).Select(g => g.name)) + "\n";
         return screen + "popups: " + string.Join(", ", OpenPopups()) + "\n";
     }

@@ -27,18 +27,3 @@ public static partial class Popups
         }
     }
 }
-
-/// <summary>
-/// Stands for the collection's set-up, which no first-commit script does: each cell shows the
-/// skin of its index.
-/// </summary>
-public class CollectionSetup : MonoBehaviour
-{
-    void Awake()
-    {
-        foreach (CollectionCell cell in GetComponentsInChildren<CollectionCell>())
-        {
-            cell.SetSetting(Bloop.Game.Data.m_skins[cell.m_index]);
-        }
-    }
-}

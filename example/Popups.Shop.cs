@@ -27,10 +27,13 @@ public static partial class Popups
         daily.m_powerDisplay = Build.Fill(Part<PowerDisplay>(daily, "m_powerDisplay"));
         daily.m_powerDisplay.m_stars = new List<GameObject>();
 
-        ShopItemDisplay chest = Named(Card("ShopCardReward", "BuyChest", "BuyProduct"));
-        chest.m_gameCurrencyIcon = Build.Child(chest.gameObject, "m_gameCurrencyIcon");
-        chest.m_animation = Part<Animation>(chest, "m_animation");
-        chest.m_animation.clip = new AnimationClip();
+        foreach (Rarity rarity in new[] { Rarity.Common, Rarity.Rare, Rarity.Legendary })
+        {
+            ShopItemDisplay chest = Named(Card("ShopCardReward" + rarity, "BuyChest" + rarity, "BuyProduct"));
+            chest.m_gameCurrencyIcon = Build.Child(chest.gameObject, "m_gameCurrencyIcon");
+            chest.m_animation = Part<Animation>(chest, "m_animation");
+            chest.m_animation.clip = new AnimationClip();
+        }
 
         Named(Card("ShopCardCoins", "BuyCoins", "BuyProduct"));
         Named(Card("ShopCardBundle", "BuyVip", "BuyProduct"));

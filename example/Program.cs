@@ -10,5 +10,7 @@ static class Program
         {
             Player.Command(line);
         }
+        // The player leaves the game: the device pauses it.
+        UnityEngine.StandInHost.Pause(true);
     }
 }

@@ -1,10 +1,16 @@
 using UnityEngine;
 
-public class TutoEndEvent { }
+public class TutoEndEvent
+{
+}
 
-public class CurrencyUpdateEvent { }
+public class CurrencyUpdateEvent
+{
+}
 
-public class VIPUpdateEvent { }
+public class VIPUpdateEvent
+{
+}
 
 public class NewSkinEvent
 {
@@ -67,12 +73,22 @@ public class VideoAdCompleteEvent
     }
 }
 
-public class VideoAdDisplayEvent { }
+public class VideoAdDisplayEvent
+{
+}
 
-public class VideoAdSkippableCompleteEvent { }
+public class VideoAdSkippableCompleteEvent
+{
+}
 
-public class DisplayAdEvent { }
+public class DisplayAdEvent
+{
+}
 
-public class WatchAdEvent { }
+public class WatchAdEvent
+{
+}
 
-public class LeaguePointUpdateEvent { }
+public class LeaguePointUpdateEvent
+{
+}

@@ -63,6 +63,11 @@ public class IAPSystem : MonoBehaviour, IStoreListener
 
     void OnApplicationPause(bool pauseStatus)
     {
+        // A paused game may be closed by the device, so what was done since the menu is saved.
+        if (pauseStatus)
+        {
+            Bloop.Game.SaveUser();
+        }
     }
 
     public void Initialize()

@@ -94,9 +94,9 @@ public class MenuController : MonoBehaviour
             {
                 Game.User.m_consecutivePlay = 0;
             }
-        }
 
-        Game.SaveUser();
+            Game.SaveUser();
+        }
     }
 
     void CheckSpecialSkin()

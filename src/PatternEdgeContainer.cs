@@ -10,7 +10,7 @@ public class PatternEdgeContainer : MonoBehaviour
 	{
 		_pos = new Vector3();
 		// The segment is sized to the current offset count, so DeletePoint and DuplicatePoint
-		// resize its arrays before regenerating.
+		// resize it before regenerating.
 		_segment = SegmentGenerator.CreateSegment(p_segmentPrefab, p_segmentPlanPrefab, p_patternEdge.m_offsetsLeft.Count, transform);
 		_segment.m_meshFilterBorderLeft.transform.parent = transform;
 		m_patternEdge = p_patternEdge;
@@ -25,7 +25,7 @@ public class PatternEdgeContainer : MonoBehaviour
 	public void DeletePoint(int p_index)
 	{
 		m_patternEdge.m_offsetsLeft.RemoveAt(p_index);
-		Resize();
+		SegmentGenerator.ResizeSegment(ref _segment, m_patternEdge.m_offsetsLeft.Count);
 		UpdateEdges();
 	}
 
@@ -34,19 +34,8 @@ public class PatternEdgeContainer : MonoBehaviour
 		// Inserts a copy at p_index, so the new point overlaps its source until edited.
 		m_patternEdge.m_offsetsLeft.Insert(p_index, m_patternEdge.m_offsetsLeft[p_index]);
 
-		Resize();
+		SegmentGenerator.ResizeSegment(ref _segment, m_patternEdge.m_offsetsLeft.Count);
 		UpdateEdges();
-	}
-
-	// The same sizes as SegmentGenerator.CreateSegment: two vertices per sample column, and the
-	// collider's two bottom corners.
-	void Resize()
-	{
-		_segment.m_nbPoints = m_patternEdge.m_offsetsLeft.Count;
-		int columns = (SegmentGenerator.m_segmentResolution - 1) * (_segment.m_nbPoints - 1) + 1;
-		_segment.m_VertexBorderArray = new Vector3[columns * 2];
-		_segment.m_VertexPlanArray = new Vector3[columns * 2];
-		_segment.m_VertexArrayCollider = new Vector2[columns + 2];
 	}
 
 	void OnDrawGizmosSelected()

@@ -19,6 +19,7 @@ public class ScreenshotController : MonoBehaviour
     
     public void OnEnable()
     {
+        UpdateDisplay();
     }
 
     public void DisableHide(bool p_disableHide)

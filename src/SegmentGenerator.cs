@@ -40,19 +40,6 @@ public static class SegmentGenerator
     {
         Segment segment = new Segment();
         
-        segment.m_nbPoints = p_size;
-
-        // Two vertices per sample column; resolution 12 and 3 points give 23 columns and 46
-        // vertices.
-        int size = ((m_segmentResolution - 1) * (p_size - 1) + 1) * 2;
-        
-        segment.m_VertexBorderArray = new Vector3[size];
-        segment.m_VertexPlanArray = new Vector3[size];
-        // One point per column plus two bottom corners closing the polygon.
-        segment.m_VertexArrayCollider = new Vector2[(m_segmentResolution - 1) * (p_size - 1) + 3];
-
-        var uvArray = new Vector2[size];
-        
         // mesh
         segment.m_meshFilterBorderLeft = Object.Instantiate(p_segmentBorderPrefab, p_parent);
         segment.m_meshFilterPlanLeft = Object.Instantiate(p_segmentPlanPrefab, p_parent);
@@ -64,14 +51,41 @@ public static class SegmentGenerator
         segment.m_meshFilterBorderLeft.transform.position = Vector3.forward * _zOrderBorder;
         segment.m_meshFilterPlanLeft.transform.position = Vector3.forward * _zOrderPlan;
         
-        segment.m_meshFilterBorderLeft.sharedMesh = new Mesh();
-        segment.m_meshFilterPlanLeft.sharedMesh = new Mesh();
+        ResizeSegment(ref segment, p_size);
         
-        segment.m_meshFilterBorderLeft.sharedMesh.vertices = segment.m_VertexBorderArray;
-        segment.m_meshFilterPlanLeft.sharedMesh.vertices = segment.m_VertexPlanArray;
+        // collider
+        segment.m_colliderLeft = segment.m_meshFilterBorderLeft.GetComponent<PolygonCollider2D>();
+
+        return segment;
+    }
+
+    /// <summary>
+    /// Gives the segment arrays and new meshes for p_size points; the pattern editor calls it again
+    /// when it adds or removes a point.
+    /// </summary>
+    public static void ResizeSegment(ref Segment p_segment, int p_size)
+    {
+        p_segment.m_nbPoints = p_size;
+
+        // Two vertices per sample column; resolution 12 and 3 points give 23 columns and 46
+        // vertices.
+        int size = ((m_segmentResolution - 1) * (p_size - 1) + 1) * 2;
         
-        segment.m_meshFilterBorderLeft.sharedMesh.triangles = Triangles(size);
-        segment.m_meshFilterPlanLeft.sharedMesh.triangles = Triangles(size);
+        p_segment.m_VertexBorderArray = new Vector3[size];
+        p_segment.m_VertexPlanArray = new Vector3[size];
+        // One point per column plus two bottom corners closing the polygon.
+        p_segment.m_VertexArrayCollider = new Vector2[(m_segmentResolution - 1) * (p_size - 1) + 3];
+
+        var uvArray = new Vector2[size];
+        
+        p_segment.m_meshFilterBorderLeft.sharedMesh = new Mesh();
+        p_segment.m_meshFilterPlanLeft.sharedMesh = new Mesh();
+        
+        p_segment.m_meshFilterBorderLeft.sharedMesh.vertices = p_segment.m_VertexBorderArray;
+        p_segment.m_meshFilterPlanLeft.sharedMesh.vertices = p_segment.m_VertexPlanArray;
+        
+        p_segment.m_meshFilterBorderLeft.sharedMesh.triangles = Triangles(size);
+        p_segment.m_meshFilterPlanLeft.sharedMesh.triangles = Triangles(size);
 
         for (int i = 0; i < uvArray.Length; i++)
         {
@@ -82,12 +96,7 @@ public static class SegmentGenerator
             uvArray[i] = new Vector2(width, (float)index / (m_segmentResolution - 1));
         }
         
-        segment.m_meshFilterBorderLeft.sharedMesh.uv = uvArray;
-        
-        // collider
-        segment.m_colliderLeft = segment.m_meshFilterBorderLeft.GetComponent<PolygonCollider2D>();
-
-        return segment;
+        p_segment.m_meshFilterBorderLeft.sharedMesh.uv = uvArray;
     }
 
     /// <summary>

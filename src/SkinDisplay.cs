@@ -145,7 +145,9 @@ public class SkinDisplay : MonoBehaviour
         {
             p_timer -= Time.deltaTime;
             if (p_timer <= 0)
+            {
                 p_object.SetActive(false);
+            }
         }
 
         return p_timer;

@@ -87,22 +87,6 @@ public class CoreRulesTests
         }
     }
 
-    // GiftController writes the coin popup prefab before Popup.Display clones it.
-    [Fact]
-    public void InstantiateCopiesFieldsWrittenOnAPrefab()
-    {
-        GameObject prefab = Game.Data.m_rewardCurrency;
-        prefab.GetComponent<RewardDisplay>().m_freeReward = false;
-        Popup.Display(Game.Data.m_gift);
-        Session.Run("wait 1");
-
-        RewardDisplay shown = StandInHost.SceneObjects.Single(g => g.name == "RewardCurrency(Clone)").GetComponent<RewardDisplay>();
-        Assert.True(shown.m_freeReward);
-        Assert.NotSame(prefab.GetComponent<RewardDisplay>().m_reward, shown.m_reward);
-        Assert.Same(shown.transform, shown.m_reward.transform.parent);
-        Assert.Equal("x" + Game.User.m_currency, shown.m_reward.text);
-    }
-
     [Fact]
     public void GameLeaguesAndSkins()
     {
@@ -124,78 +108,5 @@ public class CoreRulesTests
         user.m_leaguePoint = 1000;
         Assert.Equal(Game.Data.m_leagues.Last(), user.LeagueCurrent);
         Game.m_animationLeagueUnlocked = false;
-    }
-
-    [Fact]
-    public void UnlockTokenCountsToMax()
-    {
-        TokenData token = Game.User.m_tokens.Single(t => t.m_skinId == 1 && t.m_indexPower == 2);
-        for (int i = 0; i < TokenData.Max(1, 2); i++)
-        {
-            Assert.False(Game.HasPower(1, 2));
-            Assert.False(Game.HasPower(PowerType.ExtraJump2));
-            Game.UnlockToken(token);
-        }
-        Assert.True(Game.HasPower(1, 2));
-        Assert.True(Game.HasPower(PowerType.ExtraJump2));
-    }
-
-    [Fact]
-    public void GiftClaimCyclesAndDoublesForVip()
-    {
-        List<int> rewards = new List<int>();
-        List<int> timers = new List<int>();
-        for (int i = 0; i < 60; i++)
-        {
-            rewards.Add(GiftSystem.Claim());
-            timers.Add(Game.User.m_nextGiftTimestamp - Utils.Timestamp());
-        }
-        Assert.InRange(timers[0], 599, 600);
-        Assert.InRange(timers[1], 14399, 14400);
-        Assert.Equal(rewards.Take(30), rewards.Skip(30));
-
-        Game.User.m_vip = true;
-        Game.User.m_giftCounter = 5;
-        Assert.Equal(2 * rewards[5], GiftSystem.Claim());
-    }
-
-    [Fact]
-    public void DailyOfferFourHourBlocks()
-    {
-        int block = DailyOfferSystem.TimestampQuarter;
-        Assert.Equal(0, block % 14400);
-        Assert.InRange(DailyOfferSystem.RemainingTime, 1, 14400);
-        Assert.Equal(block + 14400, DailyOfferSystem.TimestampNextQuarter);
-        Assert.True(DailyOfferSystem.Available);
-
-        // A claim points m_nextDailyTimestamp at the next block: bought until that block begins.
-        Game.User.m_nextDailyTimestamp = DailyOfferSystem.TimestampNextQuarter;
-        Assert.True(DailyOfferSystem.Bought);
-        Assert.False(DailyOfferSystem.Available);
-        Game.User.m_nextDailyTimestamp = block;
-        Assert.False(DailyOfferSystem.Bought);
-        Assert.True(DailyOfferSystem.Available);
-
-        // The same roll for the whole block, whatever was drawn between.
-        RewardSystem.RandomDaily(out SkinSetting skin, out TokenData token);
-        Random.Range(0, 100);
-        RewardSystem.RandomDaily(out SkinSetting again, out TokenData againToken);
-        Assert.Same(skin, again);
-        Assert.Same(token, againToken);
-    }
-
-    [Fact]
-    public void FirstChestGivesSkinOnesPowerA()
-    {
-        RewardSystem.Claim(Rarity.Common, out SkinSetting skin, out TokenData token);
-        Assert.Null(skin);
-        Assert.Same(Game.User.m_tokens.Single(t => t.m_skinId == 1 && t.m_indexPower == 0), token);
-        Assert.Equal(1, Game.User.m_rewardCounter);
-        Assert.False(Game.HasPower(PowerType.Resurection));
-        Game.UnlockToken(token);
-        Assert.True(Game.HasPower(PowerType.Resurection));
-
-        RewardSystem.Claim(Rarity.Common, out skin, out token);
-        Assert.NotNull(skin);
     }
 }

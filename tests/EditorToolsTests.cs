@@ -39,31 +39,40 @@ public class EditorToolsTests
         GameObject border = new GameObject("Border");
         border.AddComponent<MeshRenderer>();
         border.AddComponent<PolygonCollider2D>();
+        MeshFilter borderPrefab = border.AddComponent<MeshFilter>();
         GameObject plan = new GameObject("Plan");
         plan.AddComponent<MeshRenderer>();
+        MeshFilter planPrefab = plan.AddComponent<MeshFilter>();
         PatternEdgeContainer container = new GameObject("Edge").AddComponent<PatternEdgeContainer>();
-        container.SetPatternEdge(new PatternEdge { m_offsetsLeft = new List<float> { 0, 1, 2, 1 } }, border.AddComponent<MeshFilter>(), plan.AddComponent<MeshFilter>());
+        container.SetPatternEdge(new PatternEdge { m_offsetsLeft = new List<float> { 0, 1, 2, 1 } }, borderPrefab, planPrefab);
         PolygonCollider2D collider = container.GetComponentsInChildren<PolygonCollider2D>()[0];
-        MeshFilter mesh = collider.GetComponent<MeshFilter>();
-        Assert.Equal(3 * 11 + 3, collider.points.Length);
 
-        // Columns every 4 units pass through the offsets, and two bottom corners close the outline.
+        // An edited edge is drawn as a new edge of its offsets: columns every 4 units pass through
+        // them, and two bottom corners close the outline.
+        System.Action assertAsNew = () =>
+        {
+            PatternEdgeContainer fresh = new GameObject("Fresh").AddComponent<PatternEdgeContainer>();
+            fresh.SetPatternEdge(new PatternEdge { m_offsetsLeft = new List<float>(container.m_patternEdge.m_offsetsLeft) }, borderPrefab, planPrefab);
+            MeshFilter[] expected = fresh.GetComponentsInChildren<MeshFilter>();
+            MeshFilter[] edited = container.GetComponentsInChildren<MeshFilter>();
+            for (int i = 0; i < 2; i++)
+            {
+                Assert.Equal(expected[i].sharedMesh.vertices, edited[i].sharedMesh.vertices);
+                Assert.Equal(expected[i].sharedMesh.triangles, edited[i].sharedMesh.triangles);
+                Assert.Equal(expected[i].sharedMesh.uv, edited[i].sharedMesh.uv);
+            }
+            Assert.Equal(fresh.GetComponentsInChildren<PolygonCollider2D>()[0].points, collider.points);
+        };
+
         container.DeletePoint(1);
         Assert.Equal(new List<float> { 0, 2, 1 }, container.m_patternEdge.m_offsetsLeft);
-        Vector2[] points = collider.points;
-        Assert.Equal(2 * 11 + 3, points.Length);
-        Assert.Equal((2 * 11 + 1) * 2, mesh.sharedMesh.vertices.Length);
-        Assert.True(points[11] == new Vector2(4, 2));
-        Assert.True(points[22] == new Vector2(8, 1));
-        Assert.True(points[23] == new Vector2(8, -Segment.PLAN_SIZE));
+        Assert.True(collider.points[11] == new Vector2(4, 2));
+        Assert.True(collider.points[23] == new Vector2(8, -Segment.PLAN_SIZE));
+        assertAsNew();
 
         container.DuplicatePoint(0);
         Assert.Equal(new List<float> { 0, 0, 2, 1 }, container.m_patternEdge.m_offsetsLeft);
-        points = collider.points;
-        Assert.Equal(3 * 11 + 3, points.Length);
-        Assert.Equal((3 * 11 + 1) * 2, mesh.sharedMesh.vertices.Length);
-        Assert.True(points[11] == new Vector2(4, 0));
-        Assert.True(points[22] == new Vector2(8, 2));
-        Assert.True(points[34] == new Vector2(12, -Segment.PLAN_SIZE));
+        Assert.True(collider.points[22] == new Vector2(8, 2));
+        assertAsNew();
     }
 }

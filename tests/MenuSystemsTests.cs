@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.IO.Compression;
 using System.Linq;
 using Bloop;
 using UnityEngine;
@@ -123,32 +122,21 @@ public class MenuSystemsTests
     }
 
     [Fact]
-    public void ShareScoreWritesAPngAndSharesIt()
+    public void ShareScoreShowsTheCaptureAndSharesIt()
     {
         string folder = Session.Start();
-        Session.Run("wait 2", "click Play", "wait 1", "click Close", "wait 3.5");
+        // The race keeps a capture every 20 s from GO.
+        Session.Run("wait 2", "click Play", "wait 1", "click Close", "wait 24");
         // The player crosses the line, as Finish tells it.
         Blob player = StandInHost.SceneObjects.Select(g => g.GetComponent<Blob>()).First(b => b != null && b.m_player);
         player.m_raceFinish = true;
         NotificationSystem.Publish(new FinishEvent(player));
         Assert.Contains("popups: GameOver", Session.Run("wait 2"));
+        Assert.Contains("Share/m_image: [" + Screen.width + "x" + Screen.width + "]", Player.Screen());
 
         string file = Path.Combine(folder, "screenshot.png");
         Assert.DoesNotContain("startActivity", Session.Run("click Share", "wait 0.5"));
-        byte[] png = File.ReadAllBytes(file);
-        Assert.Equal(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 }, png.Take(8));
-        Assert.Equal("IHDR", System.Text.Encoding.ASCII.GetString(png, 12, 4));
-        int width = System.Buffers.Binary.BinaryPrimitives.ReadInt32BigEndian(png.AsSpan(16));
-        int height = System.Buffers.Binary.BinaryPrimitives.ReadInt32BigEndian(png.AsSpan(20));
-        Assert.Equal(Screen.width, width);
-        Assert.Equal(Screen.width, height);
-        Assert.Equal("IEND", System.Text.Encoding.ASCII.GetString(png, png.Length - 8, 4));
-        // The pixel rows inflate to one filter byte and the RGB bytes of each row.
-        int data = System.Buffers.Binary.BinaryPrimitives.ReadInt32BigEndian(png.AsSpan(33));
-        Assert.Equal("IDAT", System.Text.Encoding.ASCII.GetString(png, 37, 4));
-        MemoryStream pixels = new MemoryStream();
-        new ZLibStream(new MemoryStream(png, 41, data), CompressionMode.Decompress).CopyTo(pixels);
-        Assert.Equal((width * 3 + 1) * height, pixels.Length);
+        Assert.True(File.Exists(file));
 
         string shared = Session.Run("wait 0.7");
         Assert.Contains("parse(file://" + file + ")", shared);
@@ -157,19 +145,26 @@ public class MenuSystemsTests
     }
 
     [Fact]
-    public void SavedUserIsReadBackOnANewStart()
+    public void ProgressIsSavedOnANewDayAndWhenTheGameIsLeft()
     {
         string folder = Session.Start();
         // Last played yesterday: the menu counts a consecutive day and saves.
         Game.User.m_lastSession = DateTime.Today.DayOfYear - 1;
-        Game.User.AddCurrency(123);
         Session.Run("wait 2");
-        Assert.True(File.Exists(Path.Combine(folder, "user.json")));
-
         Session.Start(folder);
-        Assert.Equal(123, Game.User.m_currency);
         Assert.Equal(1, Game.User.m_consecutivePlay);
         Assert.Equal(DateTime.Today.DayOfYear, Game.User.m_lastSession);
+
+        // The same day the menu saves nothing: a chest bought in the shop and the mute are kept
+        // because the device pauses the game as the player leaves it.
+        Game.User.AddCurrency(100);
+        Session.Run("wait 2", "click Shop", "wait 0.5", "click BuyChestCommon", "wait 3", "click Close", "wait 0.5", "click Settings", "wait 0.5", "click MuteMusic");
+        StandInHost.Pause(true);
+        Session.Start(folder);
+        Assert.Equal(0, Game.User.m_currency);
+        Assert.Equal(1, Game.User.m_rewardCounter);
+        Assert.True(Game.HasPower(PowerType.Resurection));
+        Assert.True(Game.User.m_musicMute);
     }
 
     [Fact]

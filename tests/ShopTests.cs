@@ -48,11 +48,11 @@ public class ShopTests
         string output = Session.Run("click Shop", "wait 0.6", "screen");
 
         Assert.Contains("popups: Shop", output);
-        string[] cards = { "ShopCardBundle", "ShopCardDaily", "ShopCardReward", "ShopCardReward", "ShopCardReward", "ShopCardCoins", "ShopCardCoins", "ShopCardCoins", "ShopCardCoins" };
+        string[] cards = { "ShopCardBundle", "ShopCardDaily", "ShopCardRewardCommon", "ShopCardRewardRare", "ShopCardRewardLegendary", "ShopCardCoins", "ShopCardCoins", "ShopCardCoins", "ShopCardCoins" };
         Assert.Equal(p_vip ? cards.Skip(1) : cards, Cards());
         Assert.Equal(!p_vip, output.Contains("ShopCardBundle(Clone)/m_name: VIP PASS"));
-        Assert.Contains("ShopCardReward(Clone)/m_name: Rare chest", output);
-        Assert.Contains("ShopCardReward(Clone)/m_price: 300", output);
+        Assert.Contains("ShopCardRewardRare(Clone)/m_name: Rare chest", output);
+        Assert.Contains("ShopCardRewardRare(Clone)/m_price: 300", output);
         Assert.Contains("ShopCardCoins(Clone)/m_name: 1,200", output);
         Assert.Contains("Title: Daily offer", output);
         // Seen this block: the menu's alert goes off.
@@ -64,7 +64,7 @@ public class ShopTests
     {
         Game.User.AddCurrency(1000);
 
-        string output = Session.Run("click Shop", "wait 0.5", "click BuyChest", "wait 0.1");
+        string output = Session.Run("click Shop", "wait 0.5", "click BuyChestCommon", "wait 0.1");
 
         Assert.Contains("popups: Shop, Reward", output);
         Assert.Equal(900, Game.User.m_currency);
@@ -76,7 +76,7 @@ public class ShopTests
     [Fact]
     public void TooFewCoinsJumpsToCoinPage()
     {
-        string output = Session.Run("click Shop", "wait 0.5", "click BuyChest", "wait 1");
+        string output = Session.Run("click Shop", "wait 0.5", "click BuyChestCommon", "wait 1");
 
         HorizontalScrollSnap pager = Find<Shop>().m_horizontalScrollSnap;
         Assert.Equal(6, pager.CurrentPage);

@@ -46,14 +46,20 @@ public class HorizontalScrollSnap : MonoBehaviour
     {
         // A page past the last one goes to the last one.
         if (p_page > m_content.childCount - 1)
+        {
             p_page = m_content.childCount - 1;
+        }
         if (p_page < 0)
+        {
             p_page = 0;
+        }
 
         _page = p_page;
         _moving = p_animate;
         if (!p_animate)
+        {
             m_content.localPosition = GetPositionFromIndex(_page);
+        }
     }
 
     void Update()

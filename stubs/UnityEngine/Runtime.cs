@@ -108,8 +108,9 @@ namespace UnityEngine
 
 	public static class Screen
 	{
-		public static int width => 1920;
-		public static int height => 1080;
+		// A phone held upright, as the game is played.
+		public static int width => 1080;
+		public static int height => 1920;
 	}
 
 	public static class SystemInfo

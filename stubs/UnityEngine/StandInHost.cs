@@ -53,6 +53,12 @@ namespace UnityEngine
 			_pressed.Add(p_key);
 		}
 
+		// As a device does when the player leaves the game or comes back to it.
+		public static void Pause(bool p_paused)
+		{
+			Send("OnApplicationPause", p_paused);
+		}
+
 		public static void Run(float p_seconds)
 		{
 			for (int i = (int)Math.Round(p_seconds / FrameTime); i > 0; i--)
@@ -112,7 +118,7 @@ namespace UnityEngine
 		}
 
 		// Start (once) then the message, on every enabled behaviour of an active scene object.
-		static void Send(string p_message)
+		static void Send(string p_message, object p_argument = null)
 		{
 			List<MonoBehaviour> live = new List<MonoBehaviour>();
 			foreach (GameObject go in _objects)
@@ -127,7 +133,7 @@ namespace UnityEngine
 					Call(m, "Start");
 				}
 				if (p_message != null && m._onEnabled)
-					Call(m, p_message);
+					Call(m, p_message, p_argument);
 			}
 		}
 
