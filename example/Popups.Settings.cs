@@ -2,8 +2,7 @@ using UnityEngine;
 
 public static partial class Popups
 {
-    // The settings popup: music and SFX mute, restore purchases, and the privacy button that
-    // Popup.DisplayPopup hides.
+    // The settings popup: music and SFX mute, and restore purchases.
     static void Settings()
     {
         GameObject settings = Closable("Settings");
@@ -11,7 +10,6 @@ public static partial class Popups
         MuteButton(settings, "MuteSfx", MuteType.SFX);
         GameObject restore = Build.Child(settings, "RestorePurchase");
         Scenes.Button(restore, null, Build.Add<RestorePurchase>(restore), "Reset");
-        Build.Child(settings, "Button_DataPrivacy");
     }
 
     static void MuteButton(GameObject p_parent, string p_name, MuteType p_type)

@@ -17,7 +17,6 @@ public static partial class Popups
         shopView.m_horizontalScrollSnap = Build.Add<HorizontalScrollSnap>(shop);
         shopView.m_horizontalScrollSnap.m_content = shopView.m_root;
         shopView.m_horizontalScrollSnap.m_pageWidth = CellWidth;
-        Build.Child(shop, "Button_DataPrivacy");
 
         ShopItemDisplay daily = Card("ShopCardDaily", "BuyDaily", "BuyDaily");
         Part<Text>(daily, "Title").text = "Daily offer";

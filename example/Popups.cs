@@ -27,7 +27,6 @@ public static partial class Popups
         rewardView.m_buttonFree = Scenes.Button(reward, "Free", rewardView, "FreeOpen");
         rewardView.m_buttonContinue = Scenes.Button(reward, "Continue", rewardView, "CloseReward");
         rewardView.m_close = Scenes.Button(reward, "Close", rewardView, "CloseReward");
-        Build.Child(reward, "Button_DataPrivacy");
         Build.Fill(rewardView);
 
         GameObject currency = StandInHost.NewPrefab("RewardCurrency");
@@ -50,8 +49,7 @@ public static partial class Popups
         Build.Add<RectTransform>(StandInHost.NewPrefab("RaceBarOpponent"));
     }
 
-    // The results popup. Each content holds a Button_Leaderboard, since GameOver hides one on
-    // start and another on Continue.
+    // The results popup, with the Button_Leaderboard that GameOver hides.
     static void GameOver()
     {
         GameObject root = StandInHost.NewPrefab("GameOver");
@@ -81,7 +79,6 @@ public static partial class Popups
         }
         over.m_raceDataDisplay = Build.Fill(Build.Add<RaceDataDisplay>(Build.Child(over.m_contentStars, "Mission")));
         over.m_raceDataDisplay.m_animated = true;
-        Build.Child(over.m_contentStars, "Button_Leaderboard");
         over.m_bottomBarEnd = Build.Add<Animation>(Build.Child(over.m_contentStars, "BottomBarEnd"));
         Scenes.Button(over.m_bottomBarEnd.gameObject, "PlayAgain", over, "PlayAgain");
         GameObject home = Build.Child(over.m_bottomBarEnd.gameObject, "Home");

@@ -19,9 +19,11 @@ public static partial class Scenes
         Button(gift, null, timer, "OpenGift");
     }
 
-    // The settings button opens its popup, and hides while any popup is open.
+    // The settings button opens its popup, and hides while any popup is open. The data privacy
+    // button beside it hides once a popup opens.
     static void Settings(GameObject p_menu)
     {
+        Build.Child(p_menu, "Button_DataPrivacy");
         GameObject settings = Build.Child(p_menu, "Settings");
         Popup popup = Build.Add<Popup>(settings);
         popup.m_popup = Resources.Load<GameObject>("Settings");

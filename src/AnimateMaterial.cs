@@ -9,10 +9,9 @@ public class AnimateMaterial : MonoBehaviour
     public Vector2 m_speed;
 
     /// <summary>
-    /// Static, so every instance adds to one shared offset; two active instances scroll the
-    /// material twice as fast.
+    /// Each instance keeps its own offset, so it scrolls at its own speed.
     /// </summary>
-    static Vector2 _value;
+    Vector2 _value;
 
     //---
 

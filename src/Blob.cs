@@ -370,8 +370,8 @@ public class Blob : MonoBehaviour, IForwardCollision2D
     public void DestroyShield()
     {
         _shield = 0;
-        // Kill stays blocked for one second after the shield is lost.
-        _invincibility = 1;
+        // Kill stays blocked for at least one second after the shield is lost.
+        _invincibility = Mathf.Max(_invincibility, 1);
         m_display.SetBlink(true);
         m_display.SetShield(false);
     }
@@ -501,9 +501,9 @@ public class Blob : MonoBehaviour, IForwardCollision2D
 	public void HandleCollision2D(Collision2D collision)
 	{
 		// The array is reused across calls, and only the first contact is inspected.
-		collision.GetContacts(_contactPoints);
+		int count = collision.GetContacts(_contactPoints);
 
-		if (_contactPoints.Length > 0 && _impactCooldown <= 0 && _contactPoints[0].normalImpulse > 1.5f)
+		if (count > 0 && _impactCooldown <= 0 && _contactPoints[0].normalImpulse > 1.5f)
 		{
 			_impact = _contactPoints[0].point;
 			_impact.z = 0.5f;
@@ -550,7 +550,8 @@ public class Blob : MonoBehaviour, IForwardCollision2D
 
     private void StopUlti()
     {
-        AudioSystem.ResumeMusic();
+        if(m_player)
+            AudioSystem.ResumeMusic();
         // Stops everything playing on this source, not only the loop.
         m_audioSource.Stop();
     }

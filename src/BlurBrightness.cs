@@ -62,7 +62,7 @@ public class BlurBrightness : MonoBehaviour
 		if (!p_s) 
 		{ 
 			Debug.Log("Missing shader in " + ToString());
-			enabled = false;
+			NotSupported();
 			return null;
 		}
 

@@ -22,10 +22,8 @@ public class BlurSystem : MonoBehaviour
 
     private void RefreshOtherCamera() {
         if (_blur.enabled) {
-            // The list is rebuilt each time blur turns on, so it holds exactly the cameras this
-            // pass disabled.
-            _otherCameras.Clear();
-
+            // Only enabled cameras are listed, so a mode change adds none twice and keeps the
+            // ones already disabled; the list is emptied once they are re-enabled.
             Camera mainCamera = Camera.main;
             Camera[] cameras = Camera.allCameras;
             for (int i = 0; i < cameras.Length; i++) {
@@ -44,6 +42,7 @@ public class BlurSystem : MonoBehaviour
                     c.enabled = true;
                 }
             }
+            _otherCameras.Clear();
         }
     }
 

@@ -36,6 +36,8 @@ public class Cloud : MonoBehaviour {
             // within 5 units horizontally.
             if (_attack || Mathf.Abs(_transform.position.x - _targetPos.x) <= 5f) {
                 m_animator.CrossFade("Disappear", 0f);
+                // The attack's own pending call is dropped, so the cloud is released once.
+                CancelInvoke("AttackDone");
                 AttackDone();
             }
         }

@@ -18,9 +18,10 @@ public class Finish : MonoBehaviour
     /// </summary>
     private void OnTriggerEnter2D(Collider2D other)
     {
-        // The parent lookup lets a collider on a child object still resolve to its blob.
+        // The parent lookup lets a collider on a child object still resolve to its blob, which
+        // finishes once.
         Blob l_blob = other.gameObject.GetComponentInParent<Blob>();
-        if (l_blob != null)
+        if (l_blob != null && !l_blob.m_raceFinish)
         {
             if (l_blob.m_player)
             {

@@ -205,9 +205,11 @@ public class GameController : MonoBehaviour
     private void DisplayGameOver()
     {
         AudioSystem.EnableMixer(true);
+        // The timer runs on for the later finishers; the player's time is the one of its finish.
+        float l_time = _rankingResults.Find(r => r.m_opponent == null).m_time;
 
         // Ajouter le temps au forced ad
-        Bloop.Game.User.m_forcedAd += (int)CurrentTime;
+        Bloop.Game.User.m_forcedAd += (int)l_time;
         Bloop.Game.User.m_forcedAdGameCount++;
 
         // Places 1 to 3 give 3, 2 and 1 stars. Rank 0 or any place below 3rd gives none.
@@ -231,7 +233,7 @@ public class GameController : MonoBehaviour
 
         // Campagne d'avancement
         RaceSystem.ProgressRace(Bloop.Game.User.RaceCurrent.m_progression + Stars);
-        Bloop.Game.User.RaceCurrent.m_gametimeCount += (int)CurrentTime;
+        Bloop.Game.User.RaceCurrent.m_gametimeCount += (int)l_time;
 
         // The ad is flagged only for non-VIP players after their first game, once 3 games or more
         // than 30 s of play have built up, and only if a video is ready.
@@ -250,7 +252,7 @@ public class GameController : MonoBehaviour
         Bloop.Game.User.m_gameCounter++;
         // Listeners must get the event before the popup opens, because the results screen reads
         // the static results.
-        NotificationSystem.Publish(new GameOverEvent(Rank, CurrentTime, _displayForcedAd));
+        NotificationSystem.Publish(new GameOverEvent(Rank, l_time, _displayForcedAd));
         Popup.Display(m_gameOver, true);
     }
 

@@ -56,10 +56,12 @@ public class GameOver : MonoBehaviour
 
     private void Start()
     {
+#if !UNITY_EDITOR && UNITY_ANDROID
         var androidJc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
         var androidObj = androidJc.GetStatic<AndroidJavaObject>("currentActivity");
         androidObj.Call("showInters");
         Debug.LogError("插屏");
+#endif
 
         // Stars is read once here, so the animations use the value from the game-over moment.
         _stars = GameController.Stars;
@@ -73,7 +75,7 @@ public class GameOver : MonoBehaviour
 
         string l_name = string.Empty;
         // A score is reported only if it does not exceed 3 points per game played.
-        if (Bloop.Game.User.m_leaguePoint < Bloop.Game.User.m_gameCounter * 3)
+        if (Bloop.Game.User.m_leaguePoint <= Bloop.Game.User.m_gameCounter * 3)
         {
             SocialGameSystem.ReportScore(Bloop.Game.User.m_leaguePoint, l_name);
         }
@@ -84,7 +86,12 @@ public class GameOver : MonoBehaviour
 
         NotificationSystem.Subscribe(this);
 
-        GameObject.Find("Button_Leaderboard").SetActive(false);
+        // Find sees active objects only: the button may be absent from the scene.
+        GameObject l_leaderboard = GameObject.Find("Button_Leaderboard");
+        if (l_leaderboard != null)
+        {
+            l_leaderboard.SetActive(false);
+        }
     }
 
     private void OnEnable()
@@ -175,7 +182,12 @@ public class GameOver : MonoBehaviour
                 m_skinSettingDisplay.SetState(SkinState.Idle);
             }
 
-            GameObject.Find("Button_Leaderboard").SetActive(false);
+            // Start may have hidden the only one already.
+            GameObject l_leaderboard = GameObject.Find("Button_Leaderboard");
+            if (l_leaderboard != null)
+            {
+                l_leaderboard.SetActive(false);
+            }
         }
     }
 

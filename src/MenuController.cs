@@ -80,7 +80,7 @@ public class MenuController : MonoBehaviour
 
     void CheckConsecutivePlay()
     {
-        var dayDiff = (DateTime.Today.DayOfYear - Game.User.m_lastSession).ModPositive(365);
+        var dayDiff = (DateTime.Today.DayOfYear - Game.User.m_lastSession).ModPositive(DateTime.IsLeapYear(DateTime.Today.Year - 1) ? 366 : 365);
 
         if (dayDiff > 0)
         {

@@ -21,7 +21,7 @@ public class OpponentDisplay : MonoBehaviour
 
     void UpdateDisplay()
     {
-        m_name.text = "";
+        m_name.text = _setting.m_name;
 
         // Flags are loaded by a two-digit country number, e.g. country 7 loads flag_07.
         m_flag.sprite = Resources.Load<Sprite>(String.Format("flag_{0:00}", _setting.m_countryId));

@@ -48,9 +48,10 @@ public class Parallax : MonoBehaviour
         {
             _position = _transform.localPosition;
             // Position follows the target scaled per axis; a coefficient of 0 on an axis keeps
-            // only the offset.
+            // only the offset. Depth follows nothing, so it is the offset's alone.
             _position.x = m_target.position.x * m_coef.x;
             _position.y = m_target.position.y * m_coef.y;
+            _position.z = 0f;
             _position = _position + m_offset;
             _transform.localPosition = _position;
         }

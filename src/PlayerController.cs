@@ -11,7 +11,7 @@ public class PlayerController : MonoBehaviour, IPointerDownHandler
 	}
 
 	/// <summary>
-	/// Taps are ignored after game over.
+	/// Taps and Space are ignored after game over.
 	/// </summary>
 	public void OnPointerDown(PointerEventData ped)
 	{
@@ -23,7 +23,7 @@ public class PlayerController : MonoBehaviour, IPointerDownHandler
 
 	private void Update()
 	{
-		if(Input.GetKeyDown(KeyCode.Space))
+		if(!GameController.IsGameOver && Input.GetKeyDown(KeyCode.Space))
 		{
 			m_move.Jump(false);
 		}

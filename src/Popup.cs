@@ -20,7 +20,12 @@ public class Popup : MonoBehaviour
 		{
 			Debug.LogError("DisplayPopup        " + objs2[i].name);
 		}
-		GameObject.Find("Button_DataPrivacy").SetActive(false);
+		// Find sees active objects only: the button may be hidden already, or absent.
+		GameObject l_privacy = GameObject.Find("Button_DataPrivacy");
+		if (l_privacy != null)
+		{
+			l_privacy.SetActive(false);
+		}
 	}
 
 	public static GameObject Display(GameObject p_popup, bool p_blur = true)

@@ -31,8 +31,8 @@ public class RaceDataDisplay : MonoBehaviour
     public void SetRace(Race p_race)
     {
         // Refreshes when the race changes or its progress moved, so repeated calls with the same
-        // data do nothing.
-        if (_race != p_race || p_race != null && p_race.m_progression != _currentProgress)
+        // data, or with no race, do nothing.
+        if (p_race != null && (_race != p_race || p_race.m_progression != _currentProgress))
         {
             _race = p_race;
 

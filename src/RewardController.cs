@@ -86,8 +86,11 @@ public class RewardController : MonoBehaviour
             NotificationSystem.Publish(new DisplayAdEvent());
         }
         GameObject go = GameObject.Find("Button_DataPrivacy");
-        // Throws if no object with this name is active in the scene.
-        go.SetActive(false);
+        // Find sees active objects only: the button may be hidden already, or absent.
+        if (go != null)
+        {
+            go.SetActive(false);
+        }
     }
 
     public void HandleEvent(CurrencyUpdateEvent p_event)

@@ -1,3 +1,4 @@
+using System.IO;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -67,7 +68,9 @@ public class ScreenshotController : MonoBehaviour
             }
             else
             {
+                // The gameplay capture is written as the share image.
                 ScreenshotSystem.CaptureScreenshot();
+                File.WriteAllBytes(ScreenshotSystem.FilePath(), ScreenshotSystem.GetSprite().texture.EncodeToPNG());
             }
 
             var shareText = LanguageManager.GetStringForKey("share.score").Replace("[X]", GameController.Rank.ToString());

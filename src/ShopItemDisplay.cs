@@ -71,7 +71,7 @@ public class ShopItemDisplay : MonoBehaviour
             RewardSystem.RandomDaily(out _skin, out _token);
             // A token is priced and rated through its owning skin, which replaces the rolled skin.
             if(_token != null) _skin = Game.Data.m_skins.Find(s => s.m_id == _token.m_skinId);
-            _price = _skin.Price;
+            _price = _skin != null ? _skin.Price : 0;
             if (_token != null) m_powerDisplay.SetSkin(_token.m_skinId, _token.m_indexPower);
             else if (_skin != null)
             {

@@ -142,6 +142,12 @@ public class MenuSystemsTests
         Assert.Contains("parse(file://" + file + ")", shared);
         Assert.Contains("I finished #" + GameController.Rank + " in my race! Can you beat me? " + Game.Data.m_link, shared);
         Assert.Contains("startActivity", shared);
+
+        // Without a share card the gameplay capture is written.
+        File.Delete(file);
+        Object("Share").GetComponent<ScreenshotController>().m_share = null;
+        Session.Run("click Share", "wait 0.1");
+        Assert.True(File.Exists(file));
     }
 
     [Fact]
@@ -181,6 +187,8 @@ public class MenuSystemsTests
         Assert.True(blur.enabled);
         Assert.False(other.enabled);
         Assert.False(settings.activeSelf);
+        // Another mode keeps the cameras it already turned off.
+        BlurSystem.BlurScreen(BlurMode.Dark);
 
         Object("Gift").GetComponent<NextGiftTimer>().OpenGift();
         Session.Run("wait 0.2", "click Close", "wait 0.2");
@@ -191,6 +199,15 @@ public class MenuSystemsTests
         Assert.False(blur.enabled);
         Assert.True(other.enabled);
         Assert.True(settings.activeSelf);
+
+        // The privacy button went with the first popup.
+        Assert.DoesNotContain("Exception", Session.Run("click Settings", "wait 0.2", "click Close", "wait 0.2"));
+
+        // With no shader the effect turns itself off and passes the frame through.
+        blur.m_blurShader = null;
+        blur.enabled = true;
+        typeof(BlurBrightness).GetMethod("OnRenderImage", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(blur, new object[] { new RenderTexture(8, 8, 0), null });
+        Assert.False(blur.enabled);
     }
 
     [Fact]

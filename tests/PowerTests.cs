@@ -135,6 +135,19 @@ public class PowerTests
             Until(() => (struck |= thunder.activeSelf) && GameplayController.Blobs.Count(t => t.GetComponent<Blob>().Killed) > killed, 6, 1f / 60);
         }
         Assert.Contains("Power2: power_minithunder x0, greyed out", output);
+
+        // A target killed as the attack starts: the cloud goes back to the pool once, so the
+        // clone handed out again stays out.
+        GameObject prefab = Game.Data.m_powers.Find(p => p.m_type == PowerType.MiniThunder2).m_object;
+        Blob target = Opponents()[0];
+        Until(() => !target.Killed && !target.Invincibility && !cloud.activeSelf, 6, 1f / 60);
+        target.GetComponent<Move>().TeleportTo(GameplayController.PlayerBlob.transform.position + Vector3.right * 30);
+        PoolManager.SpawnObject(prefab, target.transform.position + Vector3.up * 3, Quaternion.identity).GetComponent<Cloud>().SetTarget(target, target.transform);
+        Until(() => target.Killed, 3, 1f / 60);
+        Until(() => !cloud.activeSelf, 3, 1f / 60);
+        Assert.Same(cloud, PoolManager.SpawnObject(prefab, Vector3.zero, Quaternion.identity));
+        Session.Run("wait 2.5");
+        Assert.True(cloud.activeSelf);
     }
 
     // Skin 12's power A is SuperSaiyan: six seconds of ulti, invincible, killing the racers it touches.

@@ -67,6 +67,8 @@ public class ShopTests
         string output = Session.Run("click Shop", "wait 0.5", "click BuyChestCommon", "wait 0.1");
 
         Assert.Contains("popups: Shop, Reward", output);
+        // The shop already hid the privacy button.
+        Assert.DoesNotContain("Exception", output);
         Assert.Equal(900, Game.User.m_currency);
         Session.Run("wait 3");
         Assert.Equal(1, Game.User.m_rewardCounter);

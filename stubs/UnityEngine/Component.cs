@@ -55,6 +55,11 @@ namespace UnityEngine
 			StandInHost._invokes.Add((this, p_methodName, Time._time + p_time));
 		}
 
+		public void CancelInvoke(string p_methodName)
+		{
+			StandInHost._invokes.RemoveAll(i => i.Item1 == this && i.Item2 == p_methodName);
+		}
+
 		// Runs to the first yield at once, as the engine does.
 		public Coroutine StartCoroutine(IEnumerator p_routine)
 		{

@@ -246,10 +246,11 @@ namespace UnityEngine
 	public sealed class Sprite : Object
 	{
 		public Rect rect { get; private set; }
+		public Texture2D texture { get; private set; }
 
 		public static Sprite Create(Texture2D p_texture, Rect p_rect, Vector2 p_pivot)
 		{
-			return new Sprite { rect = p_rect };
+			return new Sprite { rect = p_rect, texture = p_texture };
 		}
 	}
 
