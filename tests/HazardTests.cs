@@ -14,7 +14,7 @@ public class HazardTests
         return GameplayController.PlayerBlob;
     }
 
-    // Job 6: spikes kill the racer, which respawns 2 s later above the track, blinking until its
+    // Spikes kill the racer, which respawns 2 s later above the track, blinking until its
     // protection ends.
     [Fact]
     public void HazardKillsThenTheRacerRespawnsBlinking()

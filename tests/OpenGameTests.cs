@@ -4,7 +4,7 @@ using Xunit;
 
 public class OpenGameTests
 {
-    // Job 1: the systems start and open the menu, with its music, a race mission and the league's environment.
+    // The systems start and open the menu, with its music, a race mission and the league's environment.
     [Fact]
     public void OpenTheGameShowsTheMenu()
     {

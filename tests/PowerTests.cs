@@ -54,7 +54,7 @@ public class PowerTests
         return (float)typeof(Move).GetField("_coefSlowdown", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(p_blob.GetComponent<Move>());
     }
 
-    // Job 4: skin 7 holds Mine2 (2 uses), Mine3 (3) and Bomb (1).
+    // Skin 7 holds Mine2 (2 uses), Mine3 (3) and Bomb (1).
     [Fact]
     public void PowerKeysDropTrapsUntilTheButtonGreysOut()
     {
@@ -172,7 +172,7 @@ public class PowerTests
         Assert.True(player.GetComponent<Kill>() == null);
     }
 
-    // Job 5: an opponent given the bomb launcher spends its one charge, and only that one.
+    // An opponent given the bomb launcher spends its one charge, and only that one.
     [Fact]
     public void OpponentsSpendTheirCharges()
     {

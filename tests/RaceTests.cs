@@ -4,7 +4,7 @@ using Xunit;
 
 public class RaceTests
 {
-    // Jobs 2 and 3: the first race from the menu to the results, then a second start without the tutorial.
+    // The first race from the menu to the results, then a second start without the tutorial.
     [Fact]
     public void RaceFromPlayToResults()
     {
