@@ -56,7 +56,7 @@ public class AIPower : MonoBehaviour
 
     public bool Evaluate()
     {
-        bool toggle = false;
+        bool triggered = false;
         // Chance to act grows with progress along the course: at x = 25 on a 100-long race, about
         // one call in four gets past the roll.
         if (_cooldown <= 0 && _count > 0 && !_blob.Killed && !_blob.m_raceFinish)
@@ -70,7 +70,7 @@ public class AIPower : MonoBehaviour
                     // ahead.
                     if (Physics2D.OverlapCircleNonAlloc(_transform.position + Vector3.right * 2, 3f, _colliders, _layerDanger) > 0)
                     {
-                        toggle = true;
+                        triggered = true;
                         Trigger();
                     }
                 }
@@ -87,7 +87,7 @@ public class AIPower : MonoBehaviour
                             // Target must be 4 to 6 units away and more than 2 units ahead on x.
                             if (dist > 4 && dist < 6 && t.position.x > _transform.position.x + 2)
                             {
-                                toggle = true;
+                                triggered = true;
                                 Trigger();
                                 break;
                             }
@@ -106,7 +106,7 @@ public class AIPower : MonoBehaviour
                             float dist = Vector3.Distance(_transform.position, t.position);
                             if (dist < 8 && dist > 4)
                             {
-                                toggle = true;
+                                triggered = true;
                                 Trigger();
                                 break;
                             }
@@ -123,7 +123,7 @@ public class AIPower : MonoBehaviour
                             float dist = Vector3.Distance(_transform.position, t.position);
                             if (dist < 8 && dist > 4)
                             {
-                                toggle = true;
+                                triggered = true;
                                 Trigger();
                                 break;
                             }
@@ -140,7 +140,7 @@ public class AIPower : MonoBehaviour
                     }
                     if (!_blob.HasShield && Random.Range(0, 2) == 0 && Physics2D.OverlapCircleNonAlloc(_transform.position, 5f, _colliders, _layerDanger) > 0)
                     {
-                        toggle = true;
+                        triggered = true;
                         Trigger();
                     }
                 }
@@ -156,7 +156,7 @@ public class AIPower : MonoBehaviour
                             // race.
                             if (Vector3.Distance(_transform.position, GameplayController.Player.position) > 10 || (_transform.position.y > 6 || ratio > 0.9f))
                             {
-                                toggle = true;
+                                triggered = true;
                                 Trigger();
                             }
                         }
@@ -168,15 +168,14 @@ public class AIPower : MonoBehaviour
                     // chaining strikes.
                     if (GameplayController.GetRank(_transform) != 1 && PowerSystem.m_thunderCooldown <= 0)
                     {
-                        // Despite its name, skip set to true here means fire; only used past half
-                        // the race.
-                        bool skip = ratio > 0.5f;
-                        if (skip)
+                        // Only used past half the race.
+                        bool fire = ratio > 0.5f;
+                        if (fire)
                         {
                             if (Random.Range(0, 5) == 0)
                             {
                                 PowerSystem.m_thunderCooldown = 2;
-                                toggle = true;
+                                triggered = true;
                                 Trigger();
                             }
                         }
@@ -184,24 +183,24 @@ public class AIPower : MonoBehaviour
                 }
                 else if (_powerType == PowerType.Thunder || _powerType == PowerType.Invincibility || _powerType == PowerType.HotChili || _powerType == PowerType.SuperSaiyan)
                 {
-                    // Here too skip means fire: it starts true past 90% of the race.
-                    bool skip = ratio > 0.9f;
+                    // Fires past 90% of the race, or in the cases below.
+                    bool fire = ratio > 0.9f;
                     if (GameplayController.GetRank(_transform) == 1)
                     {
                         // The leader fires when the second racer is within 8 units.
-                        Transform t1 = GameplayController.GetBlob(2);
-                        if (Vector3.Distance(_transform.position, t1.position) < 8)
+                        Transform second = GameplayController.GetBlob(2);
+                        if (Vector3.Distance(_transform.position, second.position) < 8)
                         {
-                            skip = true;
+                            fire = true;
                         }
                     }
                     else
                     {
                         // A trailing racer fires when more than 16 units behind the leader.
-                        Transform t1 = GameplayController.GetBlob(1);
-                        if (Vector3.Distance(_transform.position, t1.position) > 16)
+                        Transform leader = GameplayController.GetBlob(1);
+                        if (Vector3.Distance(_transform.position, leader.position) > 16)
                         {
-                            skip = true;
+                            fire = true;
                         }
                     }
                     // The shared thunder cooldown is claimed here before the roll below, so a
@@ -214,14 +213,14 @@ public class AIPower : MonoBehaviour
                         }
                         else
                         {
-                            skip = false;
+                            fire = false;
                         }
                     }
                     if (Random.Range(0, 5) == 0)
                     {
-                        if (skip)
+                        if (fire)
                         {
-                            toggle = true;
+                            triggered = true;
                             Trigger();
                         }
                     }
@@ -242,12 +241,12 @@ public class AIPower : MonoBehaviour
                     // more means it always fires.
                     if (Random.Range(0, 5) < count)
                     {
-                        toggle = true;
+                        triggered = true;
                         Trigger();
                     }
                 }
             }
         }
-        return toggle;
+        return triggered;
     }
 }

@@ -11,7 +11,7 @@ public class AnimateMaterial : MonoBehaviour
     /// <summary>
     /// Each instance keeps its own offset, so it scrolls at its own speed.
     /// </summary>
-    Vector2 _value;
+    Vector2 _offset;
 
     //---
 
@@ -27,9 +27,9 @@ public class AnimateMaterial : MonoBehaviour
 
     void UpdateMaterial()
     {
-        _value.x += Time.deltaTime * m_speed.x;
-        _value.y += Time.deltaTime * m_speed.y;
-        m_material.SetTextureOffset("_MainTex", _value);
+        _offset.x += Time.deltaTime * m_speed.x;
+        _offset.y += Time.deltaTime * m_speed.y;
+        m_material.SetTextureOffset("_MainTex", _offset);
     }
 
     void Update()

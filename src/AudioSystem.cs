@@ -95,7 +95,7 @@ public class AudioSystem : MonoBehaviour
         if (_instance != null)
         {
             // Disabling routes music straight to the output with no mixer group.
-            _instance.m_music.outputAudioMixerGroup = p_enable == false ? null : _instance.m_mixer;
+            _instance.m_music.outputAudioMixerGroup = p_enable ? _instance.m_mixer : null;
         }
     }
 

@@ -64,7 +64,7 @@ public class Blob : MonoBehaviour, IForwardCollision2D
 	private float _laserRing;
 	public bool m_raceFinish;
 
-	public bool Invincibility { get { return _invincibility > 0 || m_raceFinish==true; } }
+	public bool Invincibility { get { return _invincibility > 0 || m_raceFinish; } }
 	public bool Killed { get { return _killed; } }
 	public bool HasShield { get { return _shield > 0; } }
 	public bool HasLaserRing { get { return _laserRing > 0; } }
@@ -235,8 +235,8 @@ public class Blob : MonoBehaviour, IForwardCollision2D
 				int vertex = (m_width + 1) * y + x;
 
 				// Vertices span -0.5..0.5 around the origin, and UVs span 0..1.
-				_vertices[vertex] = new Vector3((float)x / (float)m_width - 0.5f, (float)y / (float)m_height - 0.5f, 0);
-				_uv[vertex]       = new Vector2((float)x / (float)m_width, (float)y / (float)m_height);
+				_vertices[vertex] = new Vector3((float)x / m_width - 0.5f, (float)y / m_height - 0.5f, 0);
+				_uv[vertex]       = new Vector2((float)x / m_width, (float)y / m_height);
 
 				if (x < m_width && y < m_height)
 				{

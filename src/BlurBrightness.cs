@@ -246,7 +246,7 @@ public class BlurBrightness : MonoBehaviour
 	{
 		// Checked every frame. On failure the component disables itself and passes the frame
 		// through unchanged.
-		if (CheckResources()==false)
+		if (!CheckResources())
 		{
 			Graphics.Blit (source, destination);
 			return;
@@ -257,7 +257,7 @@ public class BlurBrightness : MonoBehaviour
 		if (_renderTexture == null)
 		{
 			// A downsample of 1 gives 0.5, so a blur size of 3 becomes a texel offset of 1.5.
-			float widthMod = 1.0f / (1.0f * (1<<m_downsample));
+			float widthMod = 1.0f / (1<<m_downsample);
 
 			_blurMaterial.SetColor("_MultiplyColor", m_multiplyColor);
 			_blurMaterial.SetColor("_AddColor", m_addColor);
@@ -279,7 +279,7 @@ public class BlurBrightness : MonoBehaviour
 			for(int i = 0; i < m_blurIterations; i++) 
 			{
 				// Each iteration widens the offset by one more texel.
-				float iterationOffs = (i*1.0f);
+				float iterationOffs = i;
 				_blurMaterial.SetVector("_Parameter", new Vector4(m_blurSize * widthMod + iterationOffs, -m_blurSize * widthMod - iterationOffs, 0.0f, 0.0f));
 				
 				// vertical blur

@@ -32,8 +32,8 @@ public class BombLauncher : MonoBehaviour {
             // Spin direction follows the side the angle leaned to.
             rb.AddTorque(5000f * Mathf.Sign(val));
 
-            Kill killable = bomb.GetComponent<Kill>();
-            killable.m_sender = m_sender;
+            Kill kill = bomb.GetComponent<Kill>();
+            kill.m_sender = m_sender;
 
         }
 	}

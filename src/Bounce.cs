@@ -11,8 +11,8 @@ public class Bounce : MonoBehaviour {
         _transform = transform;
 	}
 
-    private void OnCollisionEnter2D(Collision2D p_collider) {
-        Move m = p_collider.gameObject.GetComponentInParent<Move>();
+    private void OnCollisionEnter2D(Collision2D p_collision) {
+        Move m = p_collision.gameObject.GetComponentInParent<Move>();
         Trigger(m);
     }
 

@@ -61,7 +61,7 @@ public class Cloud : MonoBehaviour {
                 Vector3 pos = _transform.position;
                 // The attack starts within 1 unit horizontally while still above the target point.
                 if (Mathf.Abs(pos.x - _targetPos.x) <= 1f) {
-                    if (_transform.position.y > _targetPos.y) {
+                    if (pos.y > _targetPos.y) {
                         _attack = true;
                         m_animator.CrossFade("Attack", 0f);
 

@@ -51,17 +51,17 @@ public class CollectionCell : MonoBehaviour {
     }
 
     private void UpdateDisplay() {
-        bool has = Bloop.Game.HasSkin(_setting.m_id);
-        int tokenAvailable = Bloop.Game.AvailableSkin(_setting.m_id);
-        // Zero available tokens counts as league. The plain lock shows only for unowned skins with
-        // zero tokens. The league lock shows whenever tokens are nonzero.
-        bool league = tokenAvailable == 0;
+        bool owned = Bloop.Game.HasSkin(_setting.m_id);
+        int pointsNeeded = Bloop.Game.AvailableSkin(_setting.m_id);
+        // The plain lock shows only for unowned skins whose league is reached. The league lock
+        // shows while league points are still needed.
+        bool leagueReached = pointsNeeded == 0;
 
-        m_background.sprite = has ? UISystem.Settings.m_frameOn : UISystem.Settings.m_frameOff;
-        m_select.SetActive(has);
-        m_lock.SetActive(!has && league);
-        m_lockLeague.SetActive(!league);
-        m_leaguePoint.text = tokenAvailable.ToString();
+        m_background.sprite = owned ? UISystem.Settings.m_frameOn : UISystem.Settings.m_frameOff;
+        m_select.SetActive(owned);
+        m_lock.SetActive(!owned && leagueReached);
+        m_lockLeague.SetActive(!leagueReached);
+        m_leaguePoint.text = pointsNeeded.ToString();
     }
    
     void UpdateScale()

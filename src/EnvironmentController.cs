@@ -17,7 +17,7 @@ public class EnvironmentController : MonoBehaviour
             // random from every league the player has reached.
             if (_selectedEnvironment == LevelEnvironment.NONE)
             {
-                if (_randomEnvironment == false)
+                if (!_randomEnvironment)
                 {
                     _selectedEnvironment = Bloop.Game.User.LeagueCurrent.m_environment;
                     _randomEnvironment = true;
@@ -105,26 +105,26 @@ public class EnvironmentController : MonoBehaviour
     {
         UpdateDisplay();
 
-        Button[] algoNavi = transform.GetComponentsInChildren<Button>();
-        foreach (Button ss in algoNavi)
+        Button[] l_buttons = transform.GetComponentsInChildren<Button>();
+        foreach (Button l_button in l_buttons)
         {
-            print("   *Revive*   " + ss.name + "    " + "     " + ss.transform.parent.name + "     " + ss.transform.parent.parent.name);
+            print("   *Revive*   " + l_button.name + "    " + "     " + l_button.transform.parent.name + "     " + l_button.transform.parent.parent.name);
         }
     }
 
     private void UpdateDisplay()
     {
-        LevelEnvironmentData l_newDatas = null;
+        LevelEnvironmentData l_newData = null;
         if (m_useLeagueEnv)
-            l_newDatas = Bloop.Game.Data.m_environments.Find(e => e.m_environment == Bloop.Game.User.LeagueCurrent.m_environment);
+            l_newData = Bloop.Game.Data.m_environments.Find(e => e.m_environment == Bloop.Game.User.LeagueCurrent.m_environment);
         else
-            l_newDatas = SelectedEnvironmentData;
+            l_newData = SelectedEnvironmentData;
 
         // The prefabs are rebuilt only when the data changes, so replaying the same environment
         // keeps the existing objects.
-        if (l_newDatas != _data)
+        if (l_newData != _data)
         {
-            _data = l_newDatas;
+            _data = l_newData;
 
             m_background.sprite = _data.m_background;
             if (_backgroundObject != null)

@@ -34,7 +34,7 @@ public class FollowTarget : MonoBehaviour
     private Vector3 _targetPosition;
     private Vector3 _nextPosition;
 
-    private float _targetOrthographiceSize;
+    private float _targetOrthographicSize;
 
     private float _percentSpeed;
     private float _percentPos;
@@ -114,13 +114,13 @@ public class FollowTarget : MonoBehaviour
                 // Zoom snaps during the race and eases in before it starts.
                 if (GameController.IsStarted)
                 {
-                    _targetOrthographiceSize = Mathf.Lerp(m_orthographicSizeMin, m_orthographicSizeMax, _percent);
-                    _camera.orthographicSize = _targetOrthographiceSize;
+                    _targetOrthographicSize = Mathf.Lerp(m_orthographicSizeMin, m_orthographicSizeMax, _percent);
+                    _camera.orthographicSize = _targetOrthographicSize;
                 }
                 else
                 {
-                    _targetOrthographiceSize = Mathf.Lerp(m_orthographicSizeMin, m_orthographicSizeMax, _percent);
-                    _camera.orthographicSize = Mathf.Lerp(_camera.orthographicSize, _targetOrthographiceSize, Time.deltaTime*1f);
+                    _targetOrthographicSize = Mathf.Lerp(m_orthographicSizeMin, m_orthographicSizeMax, _percent);
+                    _camera.orthographicSize = Mathf.Lerp(_camera.orthographicSize, _targetOrthographicSize, Time.deltaTime);
                 }
             }
 

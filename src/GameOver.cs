@@ -126,8 +126,6 @@ public class GameOver : MonoBehaviour
 
     private void UpdateContentStars()
     {
-        bool l_available = true;
-
         if (m_halo != null)
         {
             m_halo.SetActive(_stars == 3);
@@ -143,8 +141,7 @@ public class GameOver : MonoBehaviour
 
         m_skinSettingDisplay.SetSetting(Bloop.Game.User.SkinSelected);
 
-        // l_available is always true, so this line just tests whether a reward is available.
-        m_rewardProgress.SetActive(_rewardAvailable == l_available);
+        m_rewardProgress.SetActive(_rewardAvailable);
         m_rewardUnavailable.SetActive(!_rewardAvailable);
     }
 

@@ -132,7 +132,7 @@ public class GameplayController : MonoBehaviour
         // Each league step adds 15 units of track, e.g. league index 2 gives 250 + 30 = 280. An
         // IndexOf miss (-1) gives 235.
         RaceLength = 250 + 15 * Game.Data.m_leagues.IndexOf(Game.User.LeagueCurrent);
-        m_patternGenerator.InitLevel( RaceLength);
+        m_patternGenerator.InitLevel(RaceLength);
         _camera = Camera.main;
         _cameraTransform = _camera.transform;
 
@@ -343,7 +343,7 @@ public class GameplayController : MonoBehaviour
         }
 
         _racePosition = 1;
-        int i = 0;
+        int markerIndex = 0;
 
         for (int a = 0; a < _blobs.Count; a++)
         {
@@ -357,11 +357,11 @@ public class GameplayController : MonoBehaviour
 
                 // Marker x is clamped to the bar, e.g. x = 125 on a 250 track with a 400 wide bar
                 // gives 200.
-                _pos.x = Mathf.Clamp01(t.transform.position.x / RaceLength) * m_raceBarOpponentParent.rect.width;
+                _pos.x = Mathf.Clamp01(t.position.x / RaceLength) * m_raceBarOpponentParent.rect.width;
                 _pos.y = 0.0f;
                 // Indexed by non-player order, matching the order markers were created in Awake.
-                m_raceBarOpponents[i].anchoredPosition = _pos;
-                i++;
+                m_raceBarOpponents[markerIndex].anchoredPosition = _pos;
+                markerIndex++;
             }
         }
 
@@ -423,7 +423,6 @@ public class GameplayController : MonoBehaviour
     {
         // Looks up a localised suffix by key "ordinal.N", so a key is needed for every position 1
         // to 4.
-        string ordinal = LanguageManager.GetStringForKey("ordinal." + p_pos);
-        return ordinal;
+        return LanguageManager.GetStringForKey("ordinal." + p_pos);
     }
 }

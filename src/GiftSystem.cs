@@ -24,7 +24,7 @@ public class GiftSystem : MonoBehaviour
     }
 
     /// <summary>
-    /// Negative once the gift is ready.
+    /// Zero or negative once the gift is ready.
     /// </summary>
     public static int RemainingTime {
         get

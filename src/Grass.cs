@@ -22,8 +22,7 @@ public class Grass : MonoBehaviour {
 
 	void OnTriggerEnter2D(Collider2D col){
 		float theta;
-        Vector3 _transformEulerAngles = _transform.eulerAngles;
-		theta = _transformEulerAngles.z*Mathf.Deg2Rad;
+		theta = _transform.eulerAngles.z*Mathf.Deg2Rad;
 
 		_enterOffset = (col.transform.position.x - transform.position.x)*	Mathf.Cos (theta) + 
 			(col.transform.position.y - transform.position.y)*Mathf.Sin (theta);
@@ -31,23 +30,17 @@ public class Grass : MonoBehaviour {
 
 	void OnTriggerStay2D(Collider2D col){
 		float theta;
-        Vector3 _transformEulerAngles = _transform.eulerAngles;
-		theta = _transformEulerAngles.z*Mathf.Deg2Rad;
+		theta = _transform.eulerAngles.z*Mathf.Deg2Rad;
 		
-		float _stayOffset;
+		float stayOffset = (col.transform.position.x - transform.position.x)*Mathf.Cos (theta) + 
+			(col.transform.position.y - transform.position.y)*Mathf.Sin (theta);
 
-	    {
-	        Vector3 p2 = col.transform.position;
-	        _stayOffset = (p2.x - transform.position.x)*Mathf.Cos (theta) + 
-	         (col.transform.position.y - transform.position.y)*Mathf.Sin (theta);
-	    }
-
-	    if (_isBending || Mathf.Sign (_enterOffset) != Mathf.Sign (_stayOffset)) {
+	    if (_isBending || Mathf.Sign (_enterOffset) != Mathf.Sign (stayOffset)) {
 			_isRebounding = false;
 			_isBending = true;
-			float height = col.bounds.size.x*.5f;
+			float halfWidth = col.bounds.size.x*.5f;
 
-			_exitOffset = map (_stayOffset, -height, height, -1, 1);
+			_exitOffset = map (stayOffset, -halfWidth, halfWidth, -1, 1);
 		
 			setVertHorizontalOffset (_exitOffset);
 		

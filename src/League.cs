@@ -25,8 +25,8 @@ public class League
             }
             else
             {
-                var separator = Game.Data.m_leagues.IndexOf(this);
-                var max = Game.Data.m_leagues[separator + 1].m_threshold;
+                var index = Game.Data.m_leagues.IndexOf(this);
+                var max = Game.Data.m_leagues[index + 1].m_threshold;
                 result = m_threshold + "-" + max;
             }
 

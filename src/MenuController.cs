@@ -59,7 +59,7 @@ public class MenuController : MonoBehaviour
         {
             Popup.Display(m_collection);
 
-            GameObject.Find("Currency").gameObject.SetActive(false);
+            GameObject.Find("Currency").SetActive(false);
         }
         else
         {

@@ -101,11 +101,10 @@ public class Move : MonoBehaviour
             // Clears vertical speed so the bounce impulse is not added to a fall.
             ResetVelocityY();
             _bounceCooldown = 0.15f;
-            // This local shadows the field of the same name.
-            Vector2 _force = Vector2.one;
-            _force.x = p_dir.x * 3;
-            _force.y = p_dir.y * 3;
-            AddForce(_force, ForceMode2D.Impulse);
+            Vector2 force = Vector2.one;
+            force.x = p_dir.x * 3;
+            force.y = p_dir.y * 3;
+            AddForce(force, ForceMode2D.Impulse);
         }
     }
 
@@ -172,7 +171,7 @@ public class Move : MonoBehaviour
                     var collider = _groundCheckColliders[i];
                     if (collider != null)
                     {
-                        var bounce = _groundCheckColliders[i].GetComponent<Bounce>();
+                        var bounce = collider.GetComponent<Bounce>();
 
                         if (bounce != null)
                         {
@@ -272,11 +271,11 @@ public class Move : MonoBehaviour
                     _force *= _coefAI;
                     speedRef *= _coefAI;
 
-                    var posEnemy = GameplayController.PlayerPosition;
+                    var playerPosition = GameplayController.PlayerPosition;
 
                     // Opponents more than 18 units behind the player get double force and speed
                     // cap; those more than 20 units ahead get three quarters.
-                    if (posEnemy.x - _transform.position.x > 18)
+                    if (playerPosition.x - _transform.position.x > 18)
                     {
                         _force *= 2;
                         speedRef *= 2;

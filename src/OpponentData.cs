@@ -58,15 +58,15 @@ public class OpponentData : ScriptableObject
         }
     }
 
-    public List<OpponentSetting> GetRandomOpponents(int p_numbers)
+    public List<OpponentSetting> GetRandomOpponents(int p_count)
     {
         var listOpponents = new List<OpponentSetting>();
 
         // Returns an empty list when more opponents are asked for than exist, which keeps the
         // unique-pick loop from running forever.
-        if (p_numbers <= m_opponents.Count)
+        if (p_count <= m_opponents.Count)
         {
-            while (listOpponents.Count < p_numbers)
+            while (listOpponents.Count < p_count)
             {
                 // Picks with retry until enough distinct entries are found.
                 var opponent = m_opponents[UnityEngine.Random.Range(0, m_opponents.Count)];

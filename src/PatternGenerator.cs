@@ -17,8 +17,8 @@ public class PatternGenerator : MonoBehaviour
 	static PatternGenerator _instance;
 
 	/// <summary>
-	/// Added to the camera x before converting to a segment index. With a segment size of 5 and
-	/// camera x 10, CurrentIndex is (10 + 50) / 5 = 12.
+	/// Added to the camera x before converting to a segment index. With a segment size of 4 and
+	/// camera x 10, CurrentIndex is (10 + 50) / 4 = 15.
 	/// </summary>
 	public static float MARGIN_LEFT = 50f;
 	#endregion
@@ -80,10 +80,10 @@ public class PatternGenerator : MonoBehaviour
 		// is filtered by environment. Each difficulty must have at least one matching pattern,
 		// because indexing an empty list throws.
 		PatternDifficulty difficulty = PatternDifficulty.Special1;
-		List<Pattern> pattern = m_data.m_patterns.FindAll((Pattern pat) => (pat.m_difficulty == difficulty));
-		Pattern p = pattern[Random.Range(0, pattern.Count)];
-		_levelSize += p.m_edge.m_offsetsLeft.Count;
-		_patterns.Add(p);
+		List<Pattern> candidates = m_data.m_patterns.FindAll(pat => pat.m_difficulty == difficulty);
+		Pattern pattern = candidates[Random.Range(0, candidates.Count)];
+		_levelSize += pattern.m_edge.m_offsetsLeft.Count;
+		_patterns.Add(pattern);
 
 		// Length is counted in segments. The closing Special2 is added after this loop, so the
 		// level can run past the race length.
@@ -106,25 +106,25 @@ public class PatternGenerator : MonoBehaviour
 				difficulty = PatternDifficulty.Hard;
 			}
 
-			pattern = m_data.m_patterns.FindAll((Pattern pat) => (pat.m_difficulty == difficulty && pat.IsValid(EnvironmentController.SelectedEnvironment)));
+			candidates = m_data.m_patterns.FindAll(pat => pat.m_difficulty == difficulty && pat.IsValid(EnvironmentController.SelectedEnvironment));
 
-			p = pattern[Random.Range(0, pattern.Count)];
-			_levelSize += p.m_edge.m_offsetsLeft.Count;
-			_patterns.Add(p);
+			pattern = candidates[Random.Range(0, candidates.Count)];
+			_levelSize += pattern.m_edge.m_offsetsLeft.Count;
+			_patterns.Add(pattern);
 		}
 
 		difficulty = PatternDifficulty.Special2;
-		pattern = m_data.m_patterns.FindAll((Pattern pat) => (pat.m_difficulty == difficulty));
-		p = pattern[Random.Range(0, pattern.Count)];
-		_levelSize += p.m_edge.m_offsetsLeft.Count;
-		_patterns.Add(p);
+		candidates = m_data.m_patterns.FindAll(pat => pat.m_difficulty == difficulty);
+		pattern = candidates[Random.Range(0, candidates.Count)];
+		_levelSize += pattern.m_edge.m_offsetsLeft.Count;
+		_patterns.Add(pattern);
 
 		// Created once for the whole level before any pattern loads, because LoadPattern writes
 		// into this segment.
 		_segment = SegmentGenerator.CreateSegment(m_segmentBorderPrefab, m_segmentPlanPrefab, _levelSize, transform);
-		LevelEnvironmentData d = EnvironmentController.SelectedEnvironmentData;
-		_segment.m_meshRendererPlanLeft.material = d.m_materialPlan;
-		_segment.m_meshRendererBorderLeft.material = d.m_materialBorder;
+		LevelEnvironmentData environmentData = EnvironmentController.SelectedEnvironmentData;
+		_segment.m_meshRendererPlanLeft.material = environmentData.m_materialPlan;
+		_segment.m_meshRendererBorderLeft.material = environmentData.m_materialBorder;
 
 		for (int i = 0; i < _patterns.Count; i++)
 		{
@@ -158,14 +158,14 @@ public class PatternGenerator : MonoBehaviour
 			tempPos.z = pe.m_obstacle.m_zOrder;
 			GameObject prefab = pe.m_obstacle.m_prefab;
 
-			OverrideObstacle o;
+			OverrideObstacle obstacleOverride;
 			// The first override for the selected environment that has a prefab wins.
 			for (int j = 0; j < pe.m_obstacle.m_overrides.Count; j++)
 			{
-				o = pe.m_obstacle.m_overrides[j];
-				if (o.m_environment == EnvironmentController.SelectedEnvironment && o.m_prefab != null)
+				obstacleOverride = pe.m_obstacle.m_overrides[j];
+				if (obstacleOverride.m_environment == EnvironmentController.SelectedEnvironment && obstacleOverride.m_prefab != null)
 				{
-					prefab = o.m_prefab;
+					prefab = obstacleOverride.m_prefab;
 					break;
 				}
 			}

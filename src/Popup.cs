@@ -15,10 +15,10 @@ public class Popup : MonoBehaviour
 	{
 		Display(m_popup, m_blur);
 
-		GameObject[] objs2 = FindObjectsOfType(typeof(GameObject)) as GameObject[];
-		for (var i = 0; i < objs2.Length; i++)
+		GameObject[] l_objects = FindObjectsOfType(typeof(GameObject)) as GameObject[];
+		for (var i = 0; i < l_objects.Length; i++)
 		{
-			Debug.LogError("DisplayPopup        " + objs2[i].name);
+			Debug.LogError("DisplayPopup        " + l_objects[i].name);
 		}
 		// Find sees active objects only: the button may be hidden already, or absent.
 		GameObject l_privacy = GameObject.Find("Button_DataPrivacy");

@@ -73,16 +73,16 @@ public class PowerController : MonoBehaviour
 
 	public void Trigger()
 	{
-		bool canBeUse = true;
+		bool canBeUsed = true;
 		// A shield power is blocked while a shield is active. Laser ring powers and DarkSide are
 		// blocked while a laser ring is active.
 		if(GameplayController.PlayerBlob.HasShield && (_powerType == PowerType.Shield || _powerType == PowerType.Shield2) ||
 			GameplayController.PlayerBlob.HasLaserRing && (_powerType == PowerType.LaserRing || _powerType == PowerType.LaserRing2 || _powerType == PowerType.DarkSide))
 		{
-			canBeUse = false;
+			canBeUsed = false;
 		}
 
-		if (canBeUse && !_used && GameController.IsStarted && !GameController.IsGameOver && !GameplayController.PlayerBlob.Killed)
+		if (canBeUsed && !_used && GameController.IsStarted && !GameController.IsGameOver && !GameplayController.PlayerBlob.Killed)
 		{
 			m_animation.Stop();
 			// Rewinds the clip so a new trigger replays it from the start even mid-play.

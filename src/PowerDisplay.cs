@@ -209,11 +209,11 @@ public class PowerDisplay : MonoBehaviour
 
             // Progress is shown only while the skin is owned and the power is still locked, for
             // example "3/10".
-            if (is_skin_unlocked && false == is_power_unlocked)
+            if (is_skin_unlocked && !is_power_unlocked)
             {
                 string count = token_count + "/" + token_max;
 
-                if (m_countDetail == true)
+                if (m_countDetail)
                 {
                     count += " " + LanguageManager.GetStringForKey("power.token");
                 }
@@ -249,18 +249,18 @@ public class PowerDisplay : MonoBehaviour
             // Stars are set up only when exactly three star objects are assigned.
             if (m_stars.Count == 3)
             {
-                PowerData e = Bloop.Game.Data.m_powers.Find(p => p.m_type == power);
+                PowerData starData = Bloop.Game.Data.m_powers.Find(p => p.m_type == power);
                 for (int i = 0; i < m_stars.Count; i++)
                 {
                     // Only one star object is active. For example, m_stars 4 gives (4-1)%3 = 0, so
                     // the first is shown. An m_stars value of 0 gives -1, so none is shown.
-                    m_stars[i].SetActive(i == (e.m_stars - 1) % 3);
+                    m_stars[i].SetActive(i == (starData.m_stars - 1) % 3);
 
-                    Image[] h = m_stars[i].GetComponentsInChildren<Image>();
-                    for (int g = 0; g < h.Length; g++)
+                    Image[] images = m_stars[i].GetComponentsInChildren<Image>();
+                    for (int j = 0; j < images.Length; j++)
                     {
-                        h[g].sprite = UISystem.Settings.m_tokenStar;
-                        h[g].material = _material;
+                        images[j].sprite = UISystem.Settings.m_tokenStar;
+                        images[j].material = _material;
                     }
                 }
             }

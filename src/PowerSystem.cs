@@ -18,27 +18,27 @@ public class PowerSystem : MonoBehaviour
     }
 
     /// <summary>
-    /// Throws if the power type has no PowerData, because b is dereferenced in the spawning
+    /// Throws if the power type has no PowerData, because its PowerData is dereferenced in the spawning
     /// branches. Power types that match no branch do nothing.
     /// </summary>
-    public static void Trigger(PowerType _powerType, Move p_move, Blob p_blob)
+    public static void Trigger(PowerType p_powerType, Move p_move, Blob p_blob)
     {
-        PowerData b = Bloop.Game.Data.m_powers.Find(p => p.m_type == _powerType);
-        if (_powerType == PowerType.ExtraJump || _powerType == PowerType.ExtraJump2 || _powerType == PowerType.ExtraJump3)
+        PowerData powerData = Bloop.Game.Data.m_powers.Find(p => p.m_type == p_powerType);
+        if (p_powerType == PowerType.ExtraJump || p_powerType == PowerType.ExtraJump2 || p_powerType == PowerType.ExtraJump3)
         {
             p_blob.m_display.Flash();
             p_move.Jump(true);
         }
-        else if(_powerType == PowerType.SpeedBoost || _powerType == PowerType.SpeedBoost2)
+        else if(p_powerType == PowerType.SpeedBoost || p_powerType == PowerType.SpeedBoost2)
         {
             p_blob.m_display.Flash();
             p_move.Boost(Vector3.right);
         }
-        else if(_powerType == PowerType.Shield || _powerType == PowerType.Shield2)
+        else if(p_powerType == PowerType.Shield || p_powerType == PowerType.Shield2)
         {
             p_blob.SetShield(5f);
         }
-        else if (_powerType == PowerType.Jelly || _powerType == PowerType.Jelly2 || _powerType == PowerType.Jelly3 || _powerType == PowerType.SpiderWeb || _powerType == PowerType.SpiderWeb2 || _powerType == PowerType.SpiderWeb3 || _powerType == PowerType.Poo || _powerType == PowerType.Poo2 || _powerType == PowerType.Poo3 || _powerType == PowerType.Mine || _powerType == PowerType.Mine2 || _powerType == PowerType.Mine3 || _powerType == PowerType.Bomb || _powerType == PowerType.Bomb2)
+        else if (p_powerType == PowerType.Jelly || p_powerType == PowerType.Jelly2 || p_powerType == PowerType.Jelly3 || p_powerType == PowerType.SpiderWeb || p_powerType == PowerType.SpiderWeb2 || p_powerType == PowerType.SpiderWeb3 || p_powerType == PowerType.Poo || p_powerType == PowerType.Poo2 || p_powerType == PowerType.Poo3 || p_powerType == PowerType.Mine || p_powerType == PowerType.Mine2 || p_powerType == PowerType.Mine3 || p_powerType == PowerType.Bomb || p_powerType == PowerType.Bomb2)
         {
             // Traps are dropped one unit behind the runner so that the runner does not touch them
             // straight away.
@@ -46,7 +46,7 @@ public class PowerSystem : MonoBehaviour
 
 
 
-            if (_powerType == PowerType.Jelly || _powerType == PowerType.Jelly2 || _powerType == PowerType.Jelly3 || _powerType == PowerType.SpiderWeb || _powerType == PowerType.SpiderWeb2 || _powerType == PowerType.SpiderWeb3)
+            if (p_powerType == PowerType.Jelly || p_powerType == PowerType.Jelly2 || p_powerType == PowerType.Jelly3 || p_powerType == PowerType.SpiderWeb || p_powerType == PowerType.SpiderWeb2 || p_powerType == PowerType.SpiderWeb3)
             {
                 // Jelly and web go a further half unit back and get a random spin about the z
                 // axis.
@@ -54,20 +54,20 @@ public class PowerSystem : MonoBehaviour
             }
 
             Quaternion rot = Quaternion.identity;
-            if (_powerType == PowerType.Jelly || _powerType == PowerType.Jelly2 || _powerType == PowerType.Jelly3 || _powerType == PowerType.SpiderWeb || _powerType == PowerType.SpiderWeb2 || _powerType == PowerType.SpiderWeb3)
+            if (p_powerType == PowerType.Jelly || p_powerType == PowerType.Jelly2 || p_powerType == PowerType.Jelly3 || p_powerType == PowerType.SpiderWeb || p_powerType == PowerType.SpiderWeb2 || p_powerType == PowerType.SpiderWeb3)
             {
                 rot = Quaternion.Euler(Vector3.forward * UnityEngine.Random.Range(0, 360));
             }
 
             // The spawn source is recorded on Kill and Stain so a hit can be credited to the
             // runner who dropped it.
-            var o = PoolManager.SpawnObject(b.m_object, _pos, rot);
-            Kill ks = o.GetComponent<Kill>();
-            Stain cs = o.GetComponent<Stain>();
-            if(ks != null) { ks.m_sender = p_blob; }
-            if(cs != null) { cs.m_sender = p_blob; }
+            var o = PoolManager.SpawnObject(powerData.m_object, _pos, rot);
+            Kill kill = o.GetComponent<Kill>();
+            Stain stain = o.GetComponent<Stain>();
+            if(kill != null) { kill.m_sender = p_blob; }
+            if(stain != null) { stain.m_sender = p_blob; }
 
-            if (_powerType == PowerType.Poo || _powerType == PowerType.Poo2 || _powerType == PowerType.Poo3)
+            if (p_powerType == PowerType.Poo || p_powerType == PowerType.Poo2 || p_powerType == PowerType.Poo3)
             {
                 AudioSystem.PlaySFX("PooThrow", p_blob.m_audioSource);
             }
@@ -77,10 +77,10 @@ public class PowerSystem : MonoBehaviour
             }
 
         }
-        else if (_powerType == PowerType.Fireball || _powerType == PowerType.Fireball2 || _powerType == PowerType.Fireball3 || _powerType == PowerType.Slime || _powerType == PowerType.Slime2 || _powerType == PowerType.Slime3)
+        else if (p_powerType == PowerType.Fireball || p_powerType == PowerType.Fireball2 || p_powerType == PowerType.Fireball3 || p_powerType == PowerType.Slime || p_powerType == PowerType.Slime2 || p_powerType == PowerType.Slime3)
         {
             _pos = p_move.transform.position + Vector3.up + Vector3.right;
-            var o = PoolManager.SpawnObject(b.m_object, _pos, Quaternion.identity);
+            var o = PoolManager.SpawnObject(powerData.m_object, _pos, Quaternion.identity);
             Rigidbody2D r = o.GetComponent<Rigidbody2D>();
 
             if(r != null)
@@ -91,14 +91,14 @@ public class PowerSystem : MonoBehaviour
                 r.AddForce(Game.Data.m_fireballForce, ForceMode2D.Impulse);
             }
 
-            Kill ks = o.GetComponent<Kill>();
-            if(ks != null) { ks.m_sender = p_blob; }
+            Kill kill = o.GetComponent<Kill>();
+            if(kill != null) { kill.m_sender = p_blob; }
 
 
-            Stain cs = o.GetComponent<Stain>();
-            if(cs != null) { cs.m_sender = p_blob; }
+            Stain stain = o.GetComponent<Stain>();
+            if(stain != null) { stain.m_sender = p_blob; }
 
-            if (_powerType == PowerType.Fireball || _powerType == PowerType.Fireball2 || _powerType == PowerType.Fireball3)
+            if (p_powerType == PowerType.Fireball || p_powerType == PowerType.Fireball2 || p_powerType == PowerType.Fireball3)
             {
                 AudioSystem.PlaySFX("FireballThrow", p_blob.m_audioSource);
             }
@@ -107,7 +107,7 @@ public class PowerSystem : MonoBehaviour
                 AudioSystem.PlaySFX("SlimeballThrow", p_blob.m_audioSource);
             }
         }
-        else if(_powerType == PowerType.MiniThunder || _powerType == PowerType.MiniThunder2)
+        else if(p_powerType == PowerType.MiniThunder || p_powerType == PowerType.MiniThunder2)
         {
             AudioSystem.PlaySFX("ThunderThrow", p_blob.m_audioSource);
             int targetRank = 1;
@@ -126,13 +126,13 @@ public class PowerSystem : MonoBehaviour
             // The cloud sits one unit above the caster at z 1.
             pos.z = 1f;
 
-            var o = PoolManager.SpawnObject(b.m_object, pos, Quaternion.identity);
+            var o = PoolManager.SpawnObject(powerData.m_object, pos, Quaternion.identity);
             Cloud c = o.GetComponent<Cloud>();
 
             // Throws if the prefab has no Cloud component or if no runner holds the target rank.
             c.SetTarget(target.GetComponent<Blob>(), target);
         }
-        else if(_powerType == PowerType.Thunder)
+        else if(p_powerType == PowerType.Thunder)
         {
             Vector3 pos = Vector3.up;
             pos.x += p_blob.transform.position.x;
@@ -149,7 +149,7 @@ public class PowerSystem : MonoBehaviour
                 {
 
 
-                    var o = PoolManager.SpawnObject(b.m_object, pos, Quaternion.identity);
+                    var o = PoolManager.SpawnObject(powerData.m_object, pos, Quaternion.identity);
                     Cloud c = o.GetComponent<Cloud>();
 
                     c.SetTarget(target.GetComponent<Blob>(), target);
@@ -159,7 +159,7 @@ public class PowerSystem : MonoBehaviour
             }
             NotificationSystem.Publish(new PowerCloudEvent());
         }
-        else if(_powerType == PowerType.HotChili)
+        else if(p_powerType == PowerType.HotChili)
         {
             p_blob.m_display.Flash();
             p_blob.SetUlti(6f);
@@ -168,7 +168,7 @@ public class PowerSystem : MonoBehaviour
             p_move.SetBoost(6f);
             NotificationSystem.Publish(new PowerCloudEvent());
         }
-        else if(_powerType == PowerType.Invincibility)
+        else if(p_powerType == PowerType.Invincibility)
         {
             p_blob.m_display.Flash();
             p_blob.SetUlti(6f);
@@ -177,7 +177,7 @@ public class PowerSystem : MonoBehaviour
             p_move.SetBoost(6f);
             NotificationSystem.Publish(new PowerCloudEvent());
         }
-        else if(_powerType == PowerType.SuperSaiyan)
+        else if(p_powerType == PowerType.SuperSaiyan)
         {
             p_blob.m_display.Flash();
             p_blob.SetUlti(6f);
@@ -186,7 +186,7 @@ public class PowerSystem : MonoBehaviour
             p_move.SetBoost(6f);
             NotificationSystem.Publish(new PowerCloudEvent());
         }
-        else if(_powerType == PowerType.DarkSide)
+        else if(p_powerType == PowerType.DarkSide)
         {
             AudioSystem.PlaySFX("LaserThrow", p_blob.m_audioSource);
             p_blob.m_display.Flash();
@@ -196,19 +196,19 @@ public class PowerSystem : MonoBehaviour
             p_move.SetBoost(6f);
             NotificationSystem.Publish(new PowerCloudEvent());
         }
-        else if(_powerType == PowerType.BombLauncher)
+        else if(p_powerType == PowerType.BombLauncher)
         {
             p_blob.m_display.Flash();
             // Instantiated as a child of the caster rather than taken from the pool, so it follows
             // the runner.
-            GameObject o = GameObject.Instantiate(b.m_object, p_blob.transform);
+            GameObject o = GameObject.Instantiate(powerData.m_object, p_blob.transform);
             o.GetComponent<BombLauncher>().m_sender = p_blob;
             p_blob.SetUlti(6f);
             p_blob.SetInvincibility(6f);
             p_move.SetBoost(6f);
             NotificationSystem.Publish(new PowerCloudEvent());
         }
-        else if(_powerType == PowerType.LaserRing || _powerType == PowerType.LaserRing2)
+        else if(p_powerType == PowerType.LaserRing || p_powerType == PowerType.LaserRing2)
         {
             AudioSystem.PlaySFX("LaserThrow", p_blob.m_audioSource);
             p_blob.SetLaserRing(3f, false);

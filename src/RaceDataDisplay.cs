@@ -74,7 +74,7 @@ public class RaceDataDisplay : MonoBehaviour
         {
             if (m_progressBar != null)
             {
-                // Clamped at zero because the display can start below zero before a race is set.
+                // Clamped at zero so a negative progress never shows.
                 m_progressBar.value = Mathf.Max(0.0f, _currentProgress / _race.GoalValue);
             }
 
@@ -88,7 +88,7 @@ public class RaceDataDisplay : MonoBehaviour
 
     void Update()
     {
-        if (_race != null && m_animated && _startAnimation == true)
+        if (_race != null && m_animated && _startAnimation)
         {
             // Progress climbs five units per second and stops at the target or the goal, whichever
             // comes first.

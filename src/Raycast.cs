@@ -41,16 +41,16 @@ public class Raycast : MonoBehaviour
     {
         float dir = 0;
 
-        _raycastData[0].m_coordinates = new Vector3(Mathf.Cos(dir), Mathf.Sin(dir), 0) * p_lineOfSight;
+        _raycastData[(int)Direction.Right].m_coordinates = new Vector3(Mathf.Cos(dir), Mathf.Sin(dir), 0) * p_lineOfSight;
 
         // PI/5 radians is 36 degrees; a negative angle points downward.
         dir = -Mathf.PI / 5;
 
-        _raycastData[1].m_coordinates = new Vector3(Mathf.Cos(dir), Mathf.Sin(dir), 0) * p_lineOfSight;
+        _raycastData[(int)Direction.DownRight].m_coordinates = new Vector3(Mathf.Cos(dir), Mathf.Sin(dir), 0) * p_lineOfSight;
 
         dir = Mathf.PI / 5;
 
-        _raycastData[2].m_coordinates = new Vector3(Mathf.Cos(dir), Mathf.Sin(dir), 0) * p_lineOfSight;
+        _raycastData[(int)Direction.UpRight].m_coordinates = new Vector3(Mathf.Cos(dir), Mathf.Sin(dir), 0) * p_lineOfSight;
     }
 
     private void CastRays(float p_lineOfSight)
@@ -64,17 +64,17 @@ public class Raycast : MonoBehaviour
     {
         int d = (int)direction;
 
-        var h = Physics2D.Raycast(_transform.position, _raycastData[d].m_coordinates, p_lineOfSight, m_layerMask);
+        var hit = Physics2D.Raycast(_transform.position, _raycastData[d].m_coordinates, p_lineOfSight, m_layerMask);
 
         // A distance of 0 means no hit, or a hit starting at the origin; the debug line is drawn
         // only for nonzero hits.
-        if (h.distance != 0)
+        if (hit.distance != 0)
         {
             Debug.DrawLine(_transform.position, _transform.position + _raycastData[d].m_coordinates, debugColour);
         }
 
         // Stays 0 when nothing is within line of sight.
-        _raycastData[d].m_distance = h.distance;
+        _raycastData[d].m_distance = hit.distance;
     }
 
     public float GetDistance(Direction direction)

@@ -15,7 +15,7 @@ public class ReleaseOnDistance : MonoBehaviour
     void Update()
     {
         // Does nothing after game over, so objects stay on screen.
-        if (GameController.IsGameOver == false)
+        if (!GameController.IsGameOver)
         {
             var position = _transform.position;
 

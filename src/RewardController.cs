@@ -134,8 +134,8 @@ public class RewardController : MonoBehaviour
 
         // Android-only: this call relies on a native showVideo method that takes the object name
         // for callback.
-        AndroidJavaObject UnityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-        UnityPlayer.GetStatic<AndroidJavaObject>("currentActivity").Call("showVideo", this.name);
+        AndroidJavaObject unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+        unityPlayer.GetStatic<AndroidJavaObject>("currentActivity").Call("showVideo", this.name);
     }
 
     public void Pay()

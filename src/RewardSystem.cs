@@ -84,7 +84,7 @@ public class RewardSystem : MonoBehaviour
         p_skin = null;
         p_token = null;
         Random.InitState(DailyOfferSystem.Seed);
-        var lastUnlockedSkinIds = new List<int>();
+        var unlockedSkinIds = new List<int>();
 
         // Calcul of the unlocked ids
         for (var l = 0; l < Bloop.Game.Data.m_leagues.Count; ++l)
@@ -93,7 +93,7 @@ public class RewardSystem : MonoBehaviour
 
             if (Bloop.Game.User.m_leaguePoint >= league.m_threshold)
             {
-                lastUnlockedSkinIds.AddRange(league.m_unlockedSkinId);
+                unlockedSkinIds.AddRange(league.m_unlockedSkinId);
             }
         }
 
@@ -105,7 +105,7 @@ public class RewardSystem : MonoBehaviour
         {
             var skin = shuffledSkins[i];
 
-            if (lastUnlockedSkinIds.Contains(skin.m_id))
+            if (unlockedSkinIds.Contains(skin.m_id))
             {
                 if (!Bloop.Game.HasSkin(skin.m_id))
                 {
@@ -248,18 +248,18 @@ public class RewardSystem : MonoBehaviour
 
                         while (!completed)
                         {
-                            var c = Bloop.Game.User.m_rewardCommonCounter;
+                            var counter = Bloop.Game.User.m_rewardCommonCounter;
 
                             if (p_type == Rarity.Rare)
                             {
-                                c = Bloop.Game.User.m_rewardRareCounter;
+                                counter = Bloop.Game.User.m_rewardRareCounter;
                             }
                             else if (p_type == Rarity.Legendary)
                             {
-                                c = Bloop.Game.User.m_rewardEpicCounter;
+                                counter = Bloop.Game.User.m_rewardEpicCounter;
                             }
 
-                            var reward = Rewards[c % Rewards.Length];
+                            var reward = Rewards[counter % Rewards.Length];
 
                             if ((reward > 0) && (skins.Count > 0))
                             {

@@ -30,7 +30,7 @@ public class ScreenshotController : MonoBehaviour
     
     public void UpdateDisplay()
     {
-        if (m_image != null && _init == false)
+        if (m_image != null && !_init)
         {
             _init = true;
             var sprite = ScreenshotSystem.GetSprite();

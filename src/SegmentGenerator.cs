@@ -91,9 +91,9 @@ public static class SegmentGenerator
         {
             // Even vertices get u=1 and odd u=0; v grows by one per control span, so the texture
             // repeats each span.
-            var width = (i % 2) == 0 ? 1 : 0;
+            var u = (i % 2) == 0 ? 1 : 0;
             var index = i / 2;
-            uvArray[i] = new Vector2(width, (float)index / (m_segmentResolution - 1));
+            uvArray[i] = new Vector2(u, (float)index / (m_segmentResolution - 1));
         }
         
         p_segment.m_meshFilterBorderLeft.sharedMesh.uv = uvArray;
@@ -134,8 +134,8 @@ public static class SegmentGenerator
         float step = 1.0f / (m_segmentResolution - 1);
         for (int i = 0; i < m_segmentResolution; i++)
         {
-            var j = i * step;
-            var x = Segment.SEGMENT_SIZE * (j + p_indexCurrent + p_indexSegment);
+            var t = i * step;
+            var x = Segment.SEGMENT_SIZE * (t + p_indexCurrent + p_indexSegment);
             // Neighbour indices are clamped so the first and last spans reuse end offsets as
             // missing control points.
             var y = Curve.CatmullRom(
@@ -143,7 +143,7 @@ public static class SegmentGenerator
                 p_offsets[p_indexCurrent],
                 p_offsets[Mathf.Clamp(p_indexCurrent + 1, 0, p_offsets.Count - 1)],
                 p_offsets[Mathf.Clamp(p_indexCurrent + 2, 0, p_offsets.Count - 1)],
-                j);
+                t);
 
             // Adjacent spans share their end column, since each advances by resolution-1.
             var indexArray = (p_indexCurrent * (m_segmentResolution - 1) + i) * 2;
@@ -206,7 +206,7 @@ public static class SegmentGenerator
 
                 var positionReal = vertexArray[indexArray + flip];
                 positionReal.z = _zOrderDecorator;
-                var obj = Object.Instantiate(decorator, positionReal, Quaternion.FromToRotation(Vector3.up, normal));
+                Object.Instantiate(decorator, positionReal, Quaternion.FromToRotation(Vector3.up, normal));
             }
         }
     }

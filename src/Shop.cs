@@ -137,14 +137,14 @@ public class Shop : MonoBehaviour
                     if ((shopItem.m_type == ShopItemType.Daily && (skin == null && token == null)) || (shopItem.m_type == ShopItemType.Bundle && Game.User.m_vip)) continue;
                 }
 
-                GameObject cGo = GameObject.Instantiate(shopItem.m_prefab) as GameObject;
-                cGo.transform.localPosition = Vector3.zero;
-                m_horizontalScrollSnap.AddChild(cGo);
+                GameObject cellObject = GameObject.Instantiate(shopItem.m_prefab);
+                cellObject.transform.localPosition = Vector3.zero;
+                m_horizontalScrollSnap.AddChild(cellObject);
 
-                ShopItemDisplay cShopDisp = cGo.GetComponent<ShopItemDisplay>();
-                if (cShopDisp != null) cShopDisp.SetShopItem(shopItem);
+                ShopItemDisplay shopItemDisplay = cellObject.GetComponent<ShopItemDisplay>();
+                if (shopItemDisplay != null) shopItemDisplay.SetShopItem(shopItem);
 
-                ScalableCell c = cGo.GetComponent<ScalableCell>();
+                ScalableCell c = cellObject.GetComponent<ScalableCell>();
                 // The index counts only the cells that were added, so skipped items leave no gaps;
                 // for example, hiding the bundle shifts every later cell down by one.
                 c.m_index = count;
