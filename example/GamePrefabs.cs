@@ -69,15 +69,15 @@ public static class GamePrefabs
         bombLauncher.m_bomb = launched.gameObject;
         Build.Add<ReleaseAfterDelay>(launcher).m_delay = 6;
         GameObject cloud = Prefab("PowerCloud", "Default");
-        Cloud c = Build.Fill(Build.Add<Cloud>(cloud));
-        c.m_speed = 1;
-        c.m_offset = new Vector3(0, 2.5f, 1);
-        c.m_thunder.gameObject.layer = LayerMask.NameToLayer("Danger");
-        c.m_thunder.localPosition = new Vector3(0, -2.5f, 0);
+        Cloud powerCloud = Build.Fill(Build.Add<Cloud>(cloud));
+        powerCloud.m_speed = 1;
+        powerCloud.m_offset = new Vector3(0, 2.5f, 1);
+        powerCloud.m_thunder.gameObject.layer = LayerMask.NameToLayer("Danger");
+        powerCloud.m_thunder.localPosition = new Vector3(0, -2.5f, 0);
         // As wide as the cloud's reach: it strikes within 1 unit of its target either side.
-        Box(c.m_thunder.gameObject, 2, 1, true);
-        Killer(Build.Add<Kill>(c.m_thunder.gameObject), Collide2DType.Trigger2D);
-        Build.Add<CloudClips>(cloud).m_cloud = c;
+        Box(powerCloud.m_thunder.gameObject, 2, 1, true);
+        Killer(Build.Add<Kill>(powerCloud.m_thunder.gameObject), Collide2DType.Trigger2D);
+        Build.Add<CloudClips>(cloud).m_cloud = powerCloud;
 
         Racer("BlobPlayer", true);
         Racer("BlobOpponent", false);

@@ -57,7 +57,7 @@ namespace UnityEngine
 
 		public void CancelInvoke(string p_methodName)
 		{
-			StandInHost._invokes.RemoveAll(i => i.Item1 == this && i.Item2 == p_methodName);
+			StandInHost._invokes.RemoveAll(i => i.target == this && i.method == p_methodName);
 		}
 
 		// Runs to the first yield at once, as the engine does.

@@ -82,10 +82,10 @@ namespace UnityEngine
 		// An orthographic camera looking down z, as the game's cameras are.
 		public Vector3 WorldToScreenPoint(Vector3 p_position)
 		{
-			Vector3 camera = transform.position;
+			Vector3 cameraPosition = transform.position;
 			float halfWidth = orthographicSize * Screen.width / Screen.height;
-			return new Vector3(((p_position.x - camera.x) / halfWidth + 1) * 0.5f * Screen.width,
-				((p_position.y - camera.y) / orthographicSize + 1) * 0.5f * Screen.height, p_position.z - camera.z);
+			return new Vector3(((p_position.x - cameraPosition.x) / halfWidth + 1) * 0.5f * Screen.width,
+				((p_position.y - cameraPosition.y) / orthographicSize + 1) * 0.5f * Screen.height, p_position.z - cameraPosition.z);
 		}
 	}
 

@@ -14,7 +14,7 @@ namespace UnityEngine
 
 		internal static List<GameObject> _objects = new List<GameObject>();
 		internal static Dictionary<string, GameObject> _prefabs = new Dictionary<string, GameObject>();
-		internal static List<(MonoBehaviour, string, double)> _invokes = new List<(MonoBehaviour, string, double)>();
+		internal static List<(MonoBehaviour target, string method, double time)> _invokes = new List<(MonoBehaviour target, string method, double time)>();
 		internal static List<Coroutine> _coroutines = new List<Coroutine>();
 		internal static HashSet<KeyCode> _keys = new HashSet<KeyCode>();
 		internal static string _pendingScene;
@@ -81,11 +81,11 @@ namespace UnityEngine
 				Time._inFixed = false;
 			}
 			Send("Update");
-			foreach (var invoke in _invokes.Where(i => i.Item3 <= Time._time).ToArray())
+			foreach (var invoke in _invokes.Where(i => i.time <= Time._time).ToArray())
 			{
 				_invokes.Remove(invoke);
-				if (!invoke.Item1._destroyed)
-					Call(invoke.Item1, invoke.Item2);
+				if (!invoke.target._destroyed)
+					Call(invoke.target, invoke.method);
 			}
 			Resume(false);
 			Send("LateUpdate");
