@@ -183,7 +183,7 @@ public class AIPower : MonoBehaviour
                 }
                 else if (_powerType == PowerType.Thunder || _powerType == PowerType.Invincibility || _powerType == PowerType.HotChili || _powerType == PowerType.SuperSaiyan)
                 {
-                    // Fires past 90% of the race, or in the cases below.
+                    // Starts true past 90% of the race; the cases below may change it.
                     bool fire = ratio > 0.9f;
                     if (GameplayController.GetRank(_transform) == 1)
                     {
